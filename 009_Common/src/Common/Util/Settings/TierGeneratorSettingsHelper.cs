@@ -1,0 +1,195 @@
+using System;
+using System.Xml;
+using TierGenerator.Common.Util.ISql;
+using System.Windows.Forms;
+using System.Text.RegularExpressions;
+
+namespace TierGenerator.Common.Util.Settings
+{
+    public class TierGeneratorSettingsHelper
+    {
+        private static readonly TierGeneratorSettingsHelper _instance = new TierGeneratorSettingsHelper();
+
+        private TierGeneratorSettingsHelper() { }
+
+        private static string ParseSettingString(string value, string startUpPath)
+        {
+            string str = value.Replace("(local)", startUpPath);
+            str = Regex.Replace(str, @"\\{2}", "\\");
+            while (str.IndexOf("..\\") > 0)
+            {
+                string previous = str;
+                str = Regex.Replace(str, @"\w+\\.{2}\\", string.Empty);
+                if (str == previous)
+                    break;
+            }
+            return str;
+        }
+
+        public static TierGeneratorSettings LoadSettings(string settingsPath, string startUpPath)
+        {
+            TierGeneratorSettings settings = new TierGeneratorSettings();
+            string path;
+
+            XmlDocument doc = new XmlDocument();
+            doc.Load(settingsPath);
+
+            XmlNode config = doc.SelectSingleNode("/settings/add[@key='Solution']");
+            path = config.Attributes["value"].Value;
+            settings.Solution = path;
+
+            config = doc.SelectSingleNode("/settings/add[@key='SolutionPath']");
+            path = config.Attributes["value"].Value;
+            settings.SolutionPathText = path;
+            settings.SolutionPath = ParseSettingString(path, startUpPath);
+
+            config = doc.SelectSingleNode("/settings/add[@key='TierModelPath']");
+            path = config.Attributes["value"].Value;
+            settings.TierModelPathText = path;
+            settings.TierModelPath = ParseSettingString(path, startUpPath);
+
+            config = doc.SelectSingleNode("/settings/add[@key='ModelPath']");
+            path = config.Attributes["value"].Value;
+            settings.ModelPathText = path;
+            settings.ModelPath = ParseSettingString(path, startUpPath);
+
+            config = doc.SelectSingleNode("/settings/add[@key='IDalPath']");
+            path = config.Attributes["value"].Value;
+            settings.IDalPathText = path;
+            settings.IDalPath = ParseSettingString(path, startUpPath);
+
+            config = doc.SelectSingleNode("/settings/add[@key='DalPath']");
+            path = config.Attributes["value"].Value;
+            settings.DalPathText = path;
+            settings.DalPath = ParseSettingString(path, startUpPath);
+
+            config = doc.SelectSingleNode("/settings/add[@key='BllPath']");
+            path = config.Attributes["value"].Value;
+            settings.BllPathText = path;
+            settings.BllPath = ParseSettingString(path, startUpPath);
+
+            config = doc.SelectSingleNode("/settings/add[@key='DalDialect']");
+            path = config.Attributes["value"].Value;
+            settings.DalDialect = path;
+
+            config = doc.SelectSingleNode("/settings/add[@key='Culture']");
+            path = config.Attributes["value"].Value;
+            if (!string.IsNullOrEmpty(path))
+                settings.Cultures = path.Split('|');
+
+            config = doc.SelectSingleNode("/settings/add[@key='ResGenPath']");
+            path = config.Attributes["value"].Value;
+            if (!string.IsNullOrEmpty(path))
+            {
+                settings.ResGenPath = path;
+            }
+
+            return settings;
+        }
+
+        public static void SaveSettings(TierGeneratorSettings settings, string path)
+        {
+            XmlDocument doc = new XmlDocument();
+            XmlNode xmlNode = doc.CreateNode(XmlNodeType.Element, "settings", null);
+            doc.AppendChild(xmlNode);
+
+            XmlNode subNode = doc.CreateNode(XmlNodeType.Element, "add", null);
+
+            XmlAttribute attribute = doc.CreateAttribute("key");
+            attribute.Value = "Solution";
+            subNode.Attributes.Append(attribute);
+
+            XmlAttribute attributeValue = doc.CreateAttribute("value");
+            attributeValue.Value = settings.Solution;
+            subNode.Attributes.Append(attributeValue);
+
+            xmlNode.AppendChild(subNode);
+
+            subNode = doc.CreateNode(XmlNodeType.Element, "add", null);
+
+            attribute = doc.CreateAttribute("key");
+            attribute.Value = "SolutionPath";
+            subNode.Attributes.Append(attribute);
+
+            attributeValue = doc.CreateAttribute("value");
+            attributeValue.Value = settings.SolutionPath;
+            subNode.Attributes.Append(attributeValue);
+
+            xmlNode.AppendChild(subNode);
+
+            subNode = doc.CreateNode(XmlNodeType.Element, "add", null);
+
+            attribute = doc.CreateAttribute("key");
+            attribute.Value = "TierModelPath";
+            subNode.Attributes.Append(attribute);
+
+            attributeValue = doc.CreateAttribute("value");
+            attributeValue.Value = settings.TierModelPath;
+            subNode.Attributes.Append(attributeValue);
+
+            xmlNode.AppendChild(subNode);
+
+            subNode = doc.CreateNode(XmlNodeType.Element, "add", null);
+
+            attribute = doc.CreateAttribute("key");
+            attribute.Value = "ModelPath";
+            subNode.Attributes.Append(attribute);
+
+            attributeValue = doc.CreateAttribute("value");
+            attributeValue.Value = settings.ModelPath;
+            subNode.Attributes.Append(attributeValue);
+
+            xmlNode.AppendChild(subNode);
+
+            subNode = doc.CreateNode(XmlNodeType.Element, "add", null);
+
+            attribute = doc.CreateAttribute("key");
+            attribute.Value = "IDalPath";
+            subNode.Attributes.Append(attribute);
+
+            attributeValue = doc.CreateAttribute("value");
+            attributeValue.Value = settings.IDalPath;
+            subNode.Attributes.Append(attributeValue);
+
+            xmlNode.AppendChild(subNode);
+
+            subNode = doc.CreateNode(XmlNodeType.Element, "add", null);
+
+            attribute = doc.CreateAttribute("key");
+            attribute.Value = "DalPath";
+            subNode.Attributes.Append(attribute);
+
+            attributeValue = doc.CreateAttribute("value");
+            attributeValue.Value = settings.DalPath;
+            subNode.Attributes.Append(attributeValue);
+
+            xmlNode.AppendChild(subNode);
+
+            subNode = doc.CreateNode(XmlNodeType.Element, "add", null);
+
+            attribute = doc.CreateAttribute("key");
+            attribute.Value = "BllPath";
+            subNode.Attributes.Append(attribute);
+
+            attributeValue = doc.CreateAttribute("value");
+            attributeValue.Value = settings.BllPath;
+            subNode.Attributes.Append(attributeValue);
+
+            xmlNode.AppendChild(subNode);
+
+            subNode = doc.CreateNode(XmlNodeType.Element, "add", null);
+
+            attribute = doc.CreateAttribute("key");
+            attribute.Value = "DalDialect";
+            subNode.Attributes.Append(attribute);
+
+            attributeValue = doc.CreateAttribute("value");
+            attributeValue.Value = settings.DalDialect;
+            subNode.Attributes.Append(attributeValue);
+
+            xmlNode.AppendChild(subNode);
+
+            doc.Save(path);
+        }
+    }
+}
