@@ -313,7 +313,7 @@ namespace TierGenerator.Common.Util.ObjectGenerate.BusinessLogic
 
 		void GenerateBllSelectUdfService_TG(StringBuilder bllService)
 		{
-			ArrayList udfInfoList = TierModel.SelectMethodList;
+			System.Collections.Generic.IList<UdfInfo> udfInfoList = TierModel.SelectMethodList;
 			foreach (UdfInfo udfInfo in udfInfoList)
 			{
 				if (!udfInfo.BllAccess) continue;
@@ -395,7 +395,7 @@ namespace TierGenerator.Common.Util.ObjectGenerate.BusinessLogic
 
 		void GenerateBllUpdateUdfService_TG(StringBuilder bllService)
 		{
-			ArrayList udfInfoList = TierModel.UpdateMethodList;
+			System.Collections.Generic.IList<UdfInfo> udfInfoList = TierModel.UpdateMethodList;
 			foreach (UdfInfo udfInfo in udfInfoList)
 			{
 				if (!udfInfo.BllAccess) continue;
@@ -412,7 +412,7 @@ namespace TierGenerator.Common.Util.ObjectGenerate.BusinessLogic
 
 		void GenerateBllDeleteUdfService_TG(StringBuilder bllService)
 		{
-			ArrayList udfInfoList = TierModel.DeleteMethodList;
+			System.Collections.Generic.IList<UdfInfo> udfInfoList = TierModel.DeleteMethodList;
 			foreach (UdfInfo udfInfo in udfInfoList)
 			{
 				if (!udfInfo.BllAccess) continue;

@@ -12,6 +12,10 @@ namespace TierGenerator.Common.Util
 		/// </summary>
 		UNDEFINED = 0,
 		/// <summary>
+		/// Custom data type
+		/// </summary>
+		CUSTOM = UNDEFINED,
+		/// <summary>
 		/// Blob data type
 		/// </summary>
 		BLOB = 1,

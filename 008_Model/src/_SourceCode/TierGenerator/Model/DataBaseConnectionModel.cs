@@ -82,4 +82,38 @@ namespace TierGenerator.Model.DataBase
             this._id = _id;
         }
     }
+
+    public class ColumnListItemModel
+    {
+        private string _name;
+        private string _type;
+        private bool _isNullable;
+        private int _length;
+
+        public string Name
+        {
+            get { return _name; }
+            set { _name = value; }
+        }
+
+        public string Type
+        {
+            get { return _type; }
+            set { _type = value; }
+        }
+
+        public bool IsNullable
+        {
+            get { return _isNullable; }
+            set { _isNullable = value; }
+        }
+
+        public int Length
+        {
+            get { return _length; }
+            set { _length = value; }
+        }
+
+        public ColumnListItemModel() { }
+    }
 }

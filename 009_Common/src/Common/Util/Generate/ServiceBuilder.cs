@@ -1,5 +1,4 @@
 using System.Xml;
-using TierGenerator.Common.Util.Data;
 using TierGenerator.Common.Util.Settings;
 using TierGenerator.Common.Util.Generate.XmlModel;
 using TierGenerator.Common.Util.ISql;

@@ -189,13 +189,13 @@ namespace TierGenerator.Common.Util.Generate
             string tmpPath = _path;
             foreach (Match m in mc)
             {
-                tmpPath += m.Value;
+                tmpPath += m.Groups[1].Value + Path.DirectorySeparatorChar;
                 if (!Directory.Exists(tmpPath))
                 {
                     Directory.CreateDirectory(tmpPath);
                 }
             }
-            return _path + subPath;
+            return tmpPath;
         }
 
         public static void SaveToFile(string filePath, string str)

@@ -189,6 +189,30 @@ namespace TierGenerator.Common.Util.Settings
 
             xmlNode.AppendChild(subNode);
 
+            subNode = doc.CreateNode(XmlNodeType.Element, "add", null);
+
+            attribute = doc.CreateAttribute("key");
+            attribute.Value = "Culture";
+            subNode.Attributes.Append(attribute);
+
+            attributeValue = doc.CreateAttribute("value");
+            attributeValue.Value = string.Join("|", settings.Cultures);
+            subNode.Attributes.Append(attributeValue);
+
+            xmlNode.AppendChild(subNode);
+
+            subNode = doc.CreateNode(XmlNodeType.Element, "add", null);
+
+            attribute = doc.CreateAttribute("key");
+            attribute.Value = "ResGenPath";
+            subNode.Attributes.Append(attribute);
+
+            attributeValue = doc.CreateAttribute("value");
+            attributeValue.Value = settings.ResGenPath;
+            subNode.Attributes.Append(attributeValue);
+
+            xmlNode.AppendChild(subNode);
+
             doc.Save(path);
         }
     }

@@ -7,7 +7,6 @@ namespace TierGenerator.Common.Util.ObjectGenerate.IDal
 
   using TierGenerator.Common.Util.ISql;
   using TierGenerator.Common.Util.Model;
-  using TierGenerator.Common.Util.Option;
   using TierGenerator.Common.Util.Generate;
 
   internal class IDalBuilder

@@ -3,7 +3,6 @@ using System.IO;
 using System.Text;
 using System.Collections.Generic;
 
-using TierGenerator.Common.Util.Constants;
 using TierGenerator.Common.Util.MsAccess;
 using TierGenerator.Common.Util.Generate;
 using TierGenerator.Common.Util.Model;

@@ -299,7 +299,7 @@ namespace TierGenerator.Common.Util.MsSql.ObjectGenerate
           string insertSqlConstant = ServiceBuilderHelper.GetInsertDalQueryConstantName(itemInfo.ClassName);
 
           // Special handle for guid keys, whic should be generated within the insert
-          if (DbTypeEnum.Guid == itemInfo.KeyColumn.DbColumn.Type.Type)
+          if ((int)MsSqlColumnTypeEnum.UNIQUEIDENTIFIER == itemInfo.KeyColumn.DbColumn.Type.Type)
           {
             int propertyCount = (itemInfo.KeyColumn.NeedToGenerate) ? itemInfo.UpdatebleCoulumnsCount - 1 : itemInfo.UpdatebleCoulumnsCount;
 
@@ -935,7 +935,7 @@ namespace TierGenerator.Common.Util.MsSql.ObjectGenerate
           // Special handle for guid keys, which should be generated within the insert.
           // Before it we declare a variable with the same name as the database table key field to 
           // be able to return it with the insert'statement.
-          if (DbTypeEnum.Guid == itemInfo.KeyColumn.DbColumn.Type.Type)
+          if ((int)MsSqlColumnTypeEnum.UNIQUEIDENTIFIER == itemInfo.KeyColumn.DbColumn.Type.Type)
           {
             if (itemInfo.KeyColumn.NeedToGenerate)
             {

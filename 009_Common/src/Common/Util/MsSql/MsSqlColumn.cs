@@ -1,0 +1,77 @@
+using TierGenerator.Common.Util.ISql;
+
+namespace TierGenerator.Common.Util.MsSql
+{
+    public class MsSqlColumn : IDbColumn
+    {
+        private IDbTypeColumn type;
+        private string name;
+        private bool isNullable;
+        private int length;
+
+        public MsSqlColumn()
+        {
+        }
+
+        public bool IsFixedLengthString
+        {
+            get
+            {
+                return MsSqlColumnHelper.IsFixedLengthString((MsSqlColumnTypeEnum)Type.Type);
+            }
+        }
+
+        #region IDbColumn Members
+
+        public IDbTypeColumn Type
+        {
+            get
+            {
+                return type;
+            }
+            set
+            {
+                type = value;
+            }
+        }
+
+        public string Name
+        {
+            get
+            {
+                return name;
+            }
+            set
+            {
+                name = value;
+            }
+        }
+
+        public bool IsNullable
+        {
+            get
+            {
+                return isNullable;
+            }
+            set
+            {
+                isNullable = value;
+            }
+        }
+
+        public int Length
+        {
+            get
+            {
+                return length;
+            }
+            set
+            {
+                length = value;
+            }
+        }
+
+        #endregion
+
+    }
+}
