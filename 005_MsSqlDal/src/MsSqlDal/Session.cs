@@ -56,12 +56,14 @@ namespace TierGenerator.MsSqlDal
         {
             _transaction.Commit();
             GC.SuppressFinalize(_transaction);
+            _transaction = null;
         }
 
         public void RollbackTransaction()
         {
             _transaction.Rollback();
             GC.SuppressFinalize(_transaction);
+            _transaction = null;
         }
 
 

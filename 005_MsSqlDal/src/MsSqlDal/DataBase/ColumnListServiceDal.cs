@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Data;
 
 using TierGenerator.Model.DataBase;
-using TierGenerator.IDal.DataBase;
 using TierGenerator.MsSqlDal.Util;
 
 namespace TierGenerator.MsSqlDal.DataBase

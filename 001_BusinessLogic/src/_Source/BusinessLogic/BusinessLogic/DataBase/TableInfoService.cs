@@ -1,7 +1,3 @@
-using Spring.Core.IO;
-using Spring.Context;
-using Spring.Context.Support;
-
 using TierGenerator.DalFactory;
 using TierGenerator.Model.DataBase;
 using TierGenerator.BusinessLogic.Util;

@@ -1,10 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 
-using Spring.Core.IO;
-using Spring.Context;
-using Spring.Context.Support;
-
 using TierGenerator.DalFactory;
 using TierGenerator.Model.DataBase;
 using TierGenerator.BusinessLogic.Util;
