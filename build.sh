@@ -14,4 +14,5 @@ fi
 dotnet build TierGenerator.slnx
 
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
-xvfb-run -a mono "$runner" tests/TierGenerator.Tests/bin/Debug/net48/TierGenerator.Tests.dll
+# the window test needs a display; a modal message box would wait for ever, hence the timeout
+timeout 900 xvfb-run -a mono "$runner" tests/TierGenerator.Tests/bin/Debug/net48/TierGenerator.Tests.dll

@@ -15,7 +15,7 @@ namespace TierGenerator.Tests
         public ExampleSolution(string dalDialect = "MsSQL")
         {
             string source = AppDomain.CurrentDomain.BaseDirectory;
-            _root = Path.Combine(Path.GetTempPath(), "tiergen-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            _root = Path.Combine(Path.GetTempPath(), "tiergen-" + Guid.NewGuid().ToString("N"));
             CopyDirectory(Path.Combine(source, "example"), Path.Combine(_root, "example"));
             File.Copy(Path.Combine(source, "TierGeneratorSettings.xml"), SettingsPath);
             _settings = TierGeneratorSettingsHelper.LoadSettings(SettingsPath, _root);

@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using TierGenerator.Model.DataBase;
-using TierGenerator.BusinessLogic.ServiceFacade;
+using static TierGenerator.BusinessLogic.ServiceFacade;
 using TierGenerator.Common.Util.Settings;
 using System.Text.RegularExpressions;
 
@@ -18,7 +18,7 @@ namespace TierGenerator.WinUI
 		{
 			get
 			{
-				return Application.StartupPath + "\\" + TIER_GENERATOR_SETTINGS_FILE_NAME;
+				return System.IO.Path.Combine(Application.StartupPath, TIER_GENERATOR_SETTINGS_FILE_NAME);
 			}
 		}
 
@@ -145,13 +145,13 @@ namespace TierGenerator.WinUI
 
 			Label lblInfo = new Label();
 			lblInfo.Location = new Point(0, 0);
-			lblInfo.Size = new Size(524, 13);
+			lblInfo.Size = new Size(524, 14);
 			lblInfo.Text = "Starting generating models...";
 			InformationPanel.Controls.Add(lblInfo);
 
 			lblInfo = new Label();
 			lblInfo.Location = new Point(0, 14);
-			lblInfo.Size = new Size(524, 13);
+			lblInfo.Size = new Size(524, 14);
 			lblInfo.Text = "Generating models completed succesfully!";
 			InformationPanel.Controls.Add(lblInfo);
 		}
@@ -170,19 +170,19 @@ namespace TierGenerator.WinUI
 
 			Label lblInfo = new Label();
 			lblInfo.Location = new Point(0, 0);
-			lblInfo.Size = new Size(524, 13);
+			lblInfo.Size = new Size(524, 14);
 			lblInfo.Text = "Starting generating models...";
 			InformationPanel.Controls.Add(lblInfo);
 
 			lblInfo = new Label();
 			lblInfo.Location = new Point(0, 14);
-			lblInfo.Size = new Size(524, 13);
+			lblInfo.Size = new Size(524, 14);
 			lblInfo.Text = "File: " + _settings.TierModelPath;
 			InformationPanel.Controls.Add(lblInfo);
 
 			lblInfo = new Label();
 			lblInfo.Location = new Point(0, 28);
-			lblInfo.Size = new Size(524, 13);
+			lblInfo.Size = new Size(524, 14);
 			lblInfo.Text = "Generating models completed succesfully!";
 			InformationPanel.Controls.Add(lblInfo);
 		}
@@ -277,7 +277,7 @@ namespace TierGenerator.WinUI
 
 				Label lblInfo = new Label();
 				lblInfo.Location = new Point(0, 0);
-				lblInfo.Size = new Size(524, 13);
+				lblInfo.Size = new Size(524, 14);
 				lblInfo.Text = "Settings were saved successfully!";
 				InformationPanel.Controls.Add(lblInfo);
 			}
