@@ -1,5 +1,6 @@
 using System.IO;
 using System.Text.RegularExpressions;
+using System.Xml;
 using TierGenerator.Common.Util.Generate;
 using Xunit;
 
@@ -101,6 +102,26 @@ namespace TierGenerator.Tests
                 Assert.Equal(1, Count(example.Read("Bll", "Bll.csproj"), @"Include=""Sales\CustomerService.ntg.cs"""));
                 Assert.Equal(1, Count(example.Read("Dal", "Dal.csproj"), @"Include=""Sales\CustomerServiceDal.cs"""));
                 Assert.Equal(1, Count(example.Read("Bll", "ServiceFacade.cs"), "public static CustomerService"));
+            }
+        }
+
+        [Fact]
+        public void GuidKeyIsMadeByTheInsertAndACustomTypeKeepsItsName()
+        {
+            using (ExampleSolution example = new ExampleSolution())
+            {
+                XmlDocument model = new XmlDocument();
+                model.Load(example.ModelFile);
+                ((XmlElement)model.SelectSingleNode("/TierModel/ItemModel/KeyProperty/CSharp")).SetAttribute("CSharpType", "Guid");
+                ((XmlElement)model.SelectSingleNode("/TierModel/ItemModel/KeyProperty/Db")).SetAttribute("DbType", "uniqueidentifier");
+                ((XmlElement)model.SelectSingleNode("/TierModel/ItemModel/Property[Db/@DbName='Email']/CSharp")).SetAttribute("CSharpType", "EmailAddress");
+                model.Save(example.ModelFile);
+
+                new ServiceBuilder(example.Settings).GenerateService(example.ModelFile);
+
+                Assert.Contains("DECLARE @CustomerId UNIQUEIDENTIFIER; SET @CustomerId = NEWID(); INSERT INTO [tblSales_Customer]",
+                    example.Read("Dal", "Sales", "CustomerServiceDal.ntg.cs"));
+                Assert.Contains("public EmailAddress Email", example.Read("Model", "Sales", "CustomerInfo.ntg.cs"));
             }
         }
 
