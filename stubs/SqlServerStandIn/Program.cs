@@ -204,15 +204,19 @@ namespace SqlServerStandIn
         private static void Transaction(TokenWriter reply, int requestType)
         {
             byte[] descriptor = BitConverter.GetBytes(Interlocked.Increment(ref _transactionCount));
-            Console.WriteLine(requestType == 5 ? "BEGIN TRANSACTION" : requestType == 7 ? "COMMIT TRANSACTION" : requestType == 8 ? "ROLLBACK TRANSACTION" : "TRANSACTION REQUEST " + requestType);
             switch (requestType)
             {
                 case 5:
+                    Console.WriteLine("BEGIN TRANSACTION");
                     reply.EnvChange(8, TokenWriter.BVarByte(descriptor), TokenWriter.BVarByte(new byte[0]));
                     break;
                 case 7:
+                    Console.WriteLine("COMMIT TRANSACTION");
+                    reply.EnvChange(9, TokenWriter.BVarByte(new byte[0]), TokenWriter.BVarByte(descriptor));
+                    break;
                 case 8:
-                    reply.EnvChange(requestType == 7 ? (byte)9 : (byte)10, TokenWriter.BVarByte(new byte[0]), TokenWriter.BVarByte(descriptor));
+                    Console.WriteLine("ROLLBACK TRANSACTION");
+                    reply.EnvChange(10, TokenWriter.BVarByte(new byte[0]), TokenWriter.BVarByte(descriptor));
                     break;
                 default:
                     reply.Error(0, "Unsupported transaction request " + requestType + ".");
@@ -415,7 +419,7 @@ namespace SqlServerStandIn
     }
 
     /// <summary>
-    /// Reads an RPC request: its numbers and its parameters (NVARCHAR, VARCHAR, INTN, INT4, BIT).
+    /// Reads an RPC request: its numbers and its parameters (NVARCHAR and INTN, as the DAL sends them).
     /// </summary>
     internal class ParameterReader
     {
@@ -448,22 +452,13 @@ namespace SqlServerStandIn
             switch (type)
             {
                 case 0xE7:
-                case 0xA7:
-                case 0xEF:
-                case 0xAF:
                     int maxLength = UShort();
                     _position += 5;
                     byte[] bytes = maxLength == 0xFFFF ? PartlyLengthPrefixed() : LengthPrefixed(UShort(), 0xFFFF);
-                    Encoding encoding = type == 0xE7 || type == 0xEF ? Encoding.Unicode : Encoding.Default;
-                    return new KeyValuePair<string, object>(name, bytes == null ? null : encoding.GetString(bytes));
+                    return new KeyValuePair<string, object>(name, bytes == null ? null : Encoding.Unicode.GetString(bytes));
                 case 0x26:
-                case 0x68:
                     _position++;
                     return new KeyValuePair<string, object>(name, Integer(LengthPrefixed(_data[_position++], 0)));
-                case 0x38:
-                    return new KeyValuePair<string, object>(name, Integer(LengthPrefixed(4, -1)));
-                case 0x32:
-                    return new KeyValuePair<string, object>(name, Integer(LengthPrefixed(1, -1)));
                 default:
                     throw new QueryException("Unsupported parameter type 0x" + type.ToString("X2") + ".");
             }

@@ -75,10 +75,7 @@ namespace SqlServerStandIn
             {
                 Expect("BY");
                 Expression order = ParseExpression();
-                bool descending = Accept("DESC");
-                Accept("ASC");
-                rows = (descending ? rows.OrderByDescending(row => order.Value(row), Comparer.Instance)
-                    : rows.OrderBy(row => order.Value(row), Comparer.Instance)).ToList();
+                rows = rows.OrderBy(row => order.Value(row), Comparer.Instance).ToList();
             }
             Accept(";");
             if (Peek() != null)

@@ -29,15 +29,13 @@ namespace SqlServerStandIn
     {
         private const int FIRST_OBJECT_ID = 1977058079;
 
-        /// <summary>systypes.xusertype of each type, as SQL Server numbers them.</summary>
+        /// <summary>systypes.xusertype of the types that the generator knows (MsSqlColumnHelper), as SQL Server numbers them.</summary>
         public static readonly Dictionary<string, int> TypeIds = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase)
         {
-            { "image", 34 }, { "text", 35 }, { "uniqueidentifier", 36 }, { "date", 40 }, { "time", 41 },
-            { "datetime2", 42 }, { "datetimeoffset", 43 }, { "tinyint", 48 }, { "smallint", 52 }, { "int", 56 },
-            { "smalldatetime", 58 }, { "real", 59 }, { "money", 60 }, { "datetime", 61 }, { "float", 62 },
-            { "ntext", 99 }, { "bit", 104 }, { "decimal", 106 }, { "numeric", 108 }, { "smallmoney", 122 },
-            { "bigint", 127 }, { "varbinary", 165 }, { "varchar", 167 }, { "binary", 173 }, { "char", 175 },
-            { "timestamp", 189 }, { "nvarchar", 231 }, { "nchar", 239 }, { "xml", 241 }
+            { "image", 34 }, { "text", 35 }, { "uniqueidentifier", 36 }, { "tinyint", 48 }, { "int", 56 },
+            { "datetime", 61 }, { "float", 62 }, { "ntext", 99 }, { "bit", 104 }, { "decimal", 106 },
+            { "numeric", 108 }, { "bigint", 127 }, { "varbinary", 165 }, { "varchar", 167 }, { "binary", 173 },
+            { "char", 175 }, { "nvarchar", 231 }, { "nchar", 239 }, { "xml", 241 }
         };
 
         private readonly List<DbObject> _objects = new List<DbObject>();
@@ -180,25 +178,11 @@ namespace SqlServerStandIn
                 case "bit":
                 case "tinyint":
                     return 1;
-                case "smallint":
-                    return 2;
-                case "date":
-                    return 3;
                 case "int":
-                case "real":
-                case "smalldatetime":
-                case "smallmoney":
                     return 4;
-                case "time":
-                    return 5;
                 case "bigint":
                 case "datetime":
-                case "datetime2":
-                case "money":
-                case "timestamp":
                     return 8;
-                case "datetimeoffset":
-                    return 10;
                 case "image":
                 case "ntext":
                 case "text":
