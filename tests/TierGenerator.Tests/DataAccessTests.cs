@@ -1,7 +1,10 @@
+using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using TierGenerator.BusinessLogic;
 using TierGenerator.BusinessLogic.DataBase;
+using TierGenerator.Common.Data;
 using TierGenerator.Model.DataBase;
 using Xunit;
 
@@ -83,7 +86,29 @@ namespace TierGenerator.Tests
                 Assert.True(_standIn.Printed("BEGIN TRANSACTION", 2));
 
                 Assert.Equal(6, new ColumnListService(session).GetColumnList("tblSales_Customer").Count);
+
+                // the services leave the caller's session to the caller: it is not back in the pool
+                Session pooled = SessionManager.Session;
+                Assert.NotSame(session, pooled);
+                pooled.Dispose();
             }
+        }
+
+        [Fact]
+        public void SessionPagesAQueryAndClosesItsConnectionOnDispose()
+        {
+            MsSqlDal.Session session = new MsSqlDal.Session();
+            ListQuery query = new ListQuery();
+            query.Query = "SELECT name FROM sysobjects";
+            query.CurrentPage = 2;
+            query.RowsPerPage = 10;
+
+            Assert.Equal("SELECT COUNT(*) FROM (SELECT name FROM sysobjects) AS ListQuery;SELECT TOP 20 name FROM sysobjects;",
+                session.GetListCommandText(query));
+
+            session.ExecuteReader(CommandType.Text, query.Query).Close();
+            session.Dispose();
+            Assert.Throws<InvalidOperationException>(() => session.ExecuteReader(CommandType.Text, query.Query));
         }
 
         private static string Describe(ColumnListItemModel column)

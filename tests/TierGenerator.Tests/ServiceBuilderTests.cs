@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml;
 using TierGenerator.Common.Util.Generate;
@@ -52,6 +53,26 @@ namespace TierGenerator.Tests
         }
 
         [Fact]
+        public void MsSqlDalFillsEveryParameterItDeclaresAndReadsWhatTheServerSends()
+        {
+            using (ExampleSolution example = new ExampleSolution("MsSQL"))
+            {
+                AddItemProperties(example, SeparatelyLoadedPhoto,
+                    "<Property ReadOnly=\"False\"><Comment /><CSharp CSharpName=\"Rating\" CSharpType=\"float?\" /><Db DbName=\"Rating\" DbType=\"float\" IsNullable=\"True\" Length=\"8\" /></Property>",
+                    "<Property ReadOnly=\"False\"><Comment /><CSharp CSharpName=\"Balance\" CSharpType=\"decimal\" /><Db DbName=\"Balance\" DbType=\"numeric\" IsNullable=\"False\" Length=\"9\" /></Property>");
+
+                new ServiceBuilder(example.Settings).GenerateService(example.ModelFile);
+
+                string dal = example.Read("Dal", "Sales", "CustomerServiceDal.ntg.cs");
+                AssertEveryParameterArrayIsFilled(dal);
+                Assert.Contains("SET CustomerId=@CustomerId, Name=@Name, Email=@Email, CreatedOn=@CreatedOn, Photo=ISNULL(@Photo,Photo), Rating=@Rating", dal);
+                Assert.Contains("if (!reader.IsDBNull(ordRating)) _rating = (float)reader.GetDouble(ordRating);", dal);
+                Assert.Contains("new SqlParameter(\"Balance\", SqlDbType.Decimal, 9)", dal);
+                Assert.Matches(@"GetBinaryValue\(reader\[""Photo""\]\);\s*reader\.Close\(\);\s*return value;", dal);
+            }
+        }
+
+        [Fact]
         public void MsAccessWritesAnOleDbDal()
         {
             using (ExampleSolution example = new ExampleSolution("MsAccess"))
@@ -61,6 +82,7 @@ namespace TierGenerator.Tests
                     .Replace("DbType=\"nvarchar\"", "DbType=\"WChar\"")
                     .Replace("DbType=\"datetime\"", "DbType=\"Date\"");
                 File.WriteAllText(example.ModelFile, model);
+                AddItemProperties(example, SeparatelyLoadedPhoto);
                 string dalProject = example.Read("Dal", "Dal.csproj");
 
                 new ServiceBuilder(example.Settings).GenerateService(example.ModelFile);
@@ -69,6 +91,12 @@ namespace TierGenerator.Tests
                 Assert.Contains("using System.Data.OleDb;", dal);
                 Assert.Contains("new OleDbParameter(\"CustomerId\", OleDbType.Integer", dal);
                 Assert.DoesNotContain("SqlParameter(", dal);
+                AssertEveryParameterArrayIsFilled(dal);
+                // parameters bind by position: the key, only in the WHERE clause, comes last
+                Assert.Contains("SET Name=@Name, Email=@Email, CreatedOn=@CreatedOn, Photo=IIF(ISNULL(@Photo),Photo,@Photo) WHERE CustomerId = @CustomerId", dal);
+                Assert.Contains("prms[4].Value = DataConvertHelper.GetDbValue(_customerInfo.CustomerId);", dal);
+                Assert.Matches(@"GetBinaryValue\(reader\[""Photo""\]\);\s*reader\.Close\(\);\s*return value;", dal);
+                Assert.Contains("MaxLengthRuleArgs(\"Name\", 50)", example.Read("Model", "Sales", "CustomerInfo.ntg.cs"));
                 Assert.True(File.Exists(example.SolutionFile("Dal", "Sales", "CustomerServiceDal.cs")));
                 Assert.Equal(dalProject, example.Read("Dal", "Dal.csproj"));
                 Assert.True(File.Exists(example.SolutionFile("Model", "Sales", "CustomerInfo.ntg.cs")));
@@ -115,6 +143,7 @@ namespace TierGenerator.Tests
                 ((XmlElement)model.SelectSingleNode("/TierModel/ItemModel/KeyProperty/CSharp")).SetAttribute("CSharpType", "Guid");
                 ((XmlElement)model.SelectSingleNode("/TierModel/ItemModel/KeyProperty/Db")).SetAttribute("DbType", "uniqueidentifier");
                 ((XmlElement)model.SelectSingleNode("/TierModel/ItemModel/Property[Db/@DbName='Email']/CSharp")).SetAttribute("CSharpType", "EmailAddress");
+                ((XmlElement)model.SelectSingleNode("/TierModel/SelectMethod/Return")).SetAttribute("Type", "StatusEnum");
                 model.Save(example.ModelFile);
 
                 new ServiceBuilder(example.Settings).GenerateService(example.ModelFile);
@@ -122,6 +151,30 @@ namespace TierGenerator.Tests
                 Assert.Contains("DECLARE @CustomerId UNIQUEIDENTIFIER; SET @CustomerId = NEWID(); INSERT INTO [tblSales_Customer]",
                     example.Read("Dal", "Sales", "CustomerServiceDal.ntg.cs"));
                 Assert.Contains("public EmailAddress Email", example.Read("Model", "Sales", "CustomerInfo.ntg.cs"));
+                Assert.Contains("public IList<StatusEnum> GetCustomersByName(string name)", example.Read("Bll", "Sales", "CustomerService.ntg.cs"));
+            }
+        }
+
+        private const string SeparatelyLoadedPhoto =
+            "<Property ReadOnly=\"False\"><Comment /><CSharp CSharpName=\"Photo\" CSharpType=\"byte[]\" NeedSeparateLoad=\"true\" /><Db DbName=\"Photo\" DbType=\"varbinary\" IsNullable=\"True\" Length=\"max\" /></Property>";
+
+        private static void AddItemProperties(ExampleSolution example, params string[] properties)
+        {
+            string model = File.ReadAllText(example.ModelFile);
+            File.WriteAllText(example.ModelFile, model.Replace("<SelectMethod NeedToCreate", string.Concat(properties) + "<SelectMethod NeedToCreate"));
+        }
+
+        /// <summary>
+        /// Each "prms = new XParameter[n];" is followed by the declarations of prms[0] to prms[n - 1].
+        /// </summary>
+        private static void AssertEveryParameterArrayIsFilled(string dal)
+        {
+            MatchCollection arrays = Regex.Matches(dal, @"prms = new \w+\[(\d+)\];((?:\s*prms\[\d+\] = new .*)*)");
+            Assert.NotEmpty(arrays);
+            foreach (Match array in arrays)
+            {
+                Assert.Equal(Enumerable.Range(0, int.Parse(array.Groups[1].Value)),
+                    Regex.Matches(array.Groups[2].Value, @"prms\[(\d+)\]").Cast<Match>().Select(m => int.Parse(m.Groups[1].Value)));
             }
         }
 

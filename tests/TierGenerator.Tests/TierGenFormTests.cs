@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
-using TierGenerator.Common.Util.Settings;
 using TierGenerator.Model.DataBase;
 using TierGenerator.WinUI;
 using Xunit;
@@ -24,7 +23,7 @@ namespace TierGenerator.Tests
             string settingsPath = Path.Combine(Application.StartupPath, "TierGeneratorSettings.xml");
             using (ExampleSolution example = new ExampleSolution())
             {
-                TierGeneratorSettingsHelper.SaveSettings(example.Settings, settingsPath);
+                File.WriteAllText(settingsPath, File.ReadAllText(example.SettingsPath).Replace("(local)", example.Root));
                 File.Delete(example.ModelFile);
                 try
                 {

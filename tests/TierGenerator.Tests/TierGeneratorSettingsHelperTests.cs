@@ -21,6 +21,7 @@ namespace TierGenerator.Tests
 
                 Assert.Equal("Shop", loaded.Solution);
                 Assert.Equal(Path.Combine(example.Root, "example/Solution/"), loaded.SolutionPath);
+                Assert.Equal("(local)/example/Solution/IDal/", loaded.IDalPathText);
                 Assert.Equal(settings.TierModelPath, loaded.TierModelPath);
                 Assert.Equal(settings.ModelPath, loaded.ModelPath);
                 Assert.Equal(settings.IDalPath, loaded.IDalPath);

@@ -24,7 +24,7 @@ namespace TierGenerator.Tests
                     Column("CustomerId", "int", false, 4), Column("Name", "nvarchar", false, 100),
                     Column("Photo", "varbinary", true, -1), Column("CreatedOn", "datetime", true, 8) };
                 IList<ColumnListItemModel> viewColumns = new List<ColumnListItemModel> {
-                    Column("CustomerId", "int", false, 4), Column("Name", "nvarchar", false, 100) };
+                    Column("CustomerId", "int", false, 4), Column("Name", "nvarchar", false, 100), Column("Notes", "varchar", true, -1) };
                 XmlBuilder builder = new XmlBuilder(example.Settings);
                 builder.Namespace = "Sales";
                 builder.ServiceName = "Customer";
@@ -42,6 +42,7 @@ namespace TierGenerator.Tests
                 Assert.Equal("CustomerId", doc.SelectSingleNode("/TierModel/ItemModel/KeyProperty/Db/@DbName").Value);
                 Assert.Equal("50", doc.SelectSingleNode("/TierModel/ItemModel/Property[Db/@DbName='Name']/CSharp/@Length").Value);
                 Assert.Equal("max", doc.SelectSingleNode("/TierModel/ItemModel/Property[Db/@DbName='Photo']/Db/@Length").Value);
+                Assert.Equal("max", doc.SelectSingleNode("/TierModel/ListItemModel/Property[Db/@DbName='Notes']/Db/@Length").Value);
                 Assert.Equal("DateTime?", doc.SelectSingleNode("/TierModel/ItemModel/Property[Db/@DbName='CreatedOn']/CSharp/@CSharpType").Value);
                 Assert.Equal("GetCustomerList", doc.SelectSingleNode("/TierModel/SelectMethod/@Name").Value);
 

@@ -78,6 +78,7 @@ namespace TierGenerator.MsSqlDal
 
         public void Dispose()
         {
+              _session.Dispose();
               GC.SuppressFinalize(_session);
               GC.SuppressFinalize(this);
         }
@@ -124,9 +125,9 @@ namespace TierGenerator.MsSqlDal
         public string GetListCommandText(ListQuery listQuery)
         {
             string strRet = string.Empty;
-            string keyWord = "SELECT TOP " + (listQuery.CurrentPage * listQuery.RowsPerPage).ToString();
+            string keyWord = "SELECT TOP " + (listQuery.CurrentPage * listQuery.RowsPerPage).ToString() + " ";
             
-            strRet += string.Format("SELECT COUNT(*) FROM {0};", listQuery.Query);
+            strRet += string.Format("SELECT COUNT(*) FROM ({0}) AS ListQuery;", listQuery.Query);
             strRet += string.Format("{0};", listQuery.Query.Replace("SELECT ", keyWord));
 
             return strRet.ToString();

@@ -98,7 +98,7 @@ namespace TierGenerator.WinUI
 			DalPathTextBox.Text = _settings.DalPathText;
 			ModelPathTextBox.Text = _settings.ModelPathText;
 			SlnPathTextBox.Text = _settings.SolutionPathText;
-			TierModelPathTextBox.Text = _settings.TierModelPath;
+			TierModelPathTextBox.Text = _settings.TierModelPathText;
 		}
 		private void TierGen_Load(object sender, EventArgs e)
 		{
@@ -260,7 +260,7 @@ namespace TierGenerator.WinUI
 				DalPathTextBox.Text = _settings.DalPathText;
 				ModelPathTextBox.Text = _settings.ModelPathText;
 				SlnPathTextBox.Text = _settings.SolutionPathText;
-				TierModelPathTextBox.Text = _settings.TierModelPath;
+				TierModelPathTextBox.Text = _settings.TierModelPathText;
 			}
 		}
 
@@ -268,12 +268,13 @@ namespace TierGenerator.WinUI
 		{
 			try
 			{
-				_settings.BllPath = BllPathTextBox.Text;
-				_settings.DalPath = DalPathTextBox.Text;
-				_settings.ModelPath = ModelPathTextBox.Text;
-				_settings.SolutionPath = SlnPathTextBox.Text;
-				_settings.TierModelPath = TierModelPathTextBox.Text;
+				_settings.BllPathText = BllPathTextBox.Text;
+				_settings.DalPathText = DalPathTextBox.Text;
+				_settings.ModelPathText = ModelPathTextBox.Text;
+				_settings.SolutionPathText = SlnPathTextBox.Text;
+				_settings.TierModelPathText = TierModelPathTextBox.Text;
 				TierGeneratorSettingsHelper.SaveSettings(_settings, TierGeneratorSettingsPath);
+				LoadTierGeneratorSettings();
 
 				Label lblInfo = new Label();
 				lblInfo.Location = new Point(0, 0);

@@ -224,7 +224,7 @@ namespace TierGenerator.Common.Util.MsSql
 					case MsSqlColumnTypeEnum.NUMERIC:
 						return "if (!reader.IsDBNull(" + sourceOrdinal + ")) " + target + " = reader.GetDecimal(" + sourceOrdinal + ")";
 					case MsSqlColumnTypeEnum.FLOAT:
-						return "if (!reader.IsDBNull(" + sourceOrdinal + ")) " + target + " = reader.GetFloat(" + sourceOrdinal + ")";
+						return "if (!reader.IsDBNull(" + sourceOrdinal + ")) " + target + " = (float)reader.GetDouble(" + sourceOrdinal + ")";
 					case MsSqlColumnTypeEnum.UNIQUEIDENTIFIER:
 						return "if (!reader.IsDBNull(" + sourceOrdinal + ")) " + target + " = reader.GetGuid(" + sourceOrdinal + ")";
 					default:
@@ -262,7 +262,7 @@ namespace TierGenerator.Common.Util.MsSql
                     case MsSqlColumnTypeEnum.NUMERIC:
                         return "reader.IsDBNull(" + sourceOrdinal + ") ? Decimal.MinValue : reader.GetDecimal(" + sourceOrdinal + ")";
                     case MsSqlColumnTypeEnum.FLOAT:
-                        return "reader.IsDBNull(" + sourceOrdinal + ") ? Single.MinValue : reader.GetFloat(" + sourceOrdinal + ")";
+                        return "reader.IsDBNull(" + sourceOrdinal + ") ? Single.MinValue : (float)reader.GetDouble(" + sourceOrdinal + ")";
                     case MsSqlColumnTypeEnum.UNIQUEIDENTIFIER:
                         return "reader.IsDBNull(" + sourceOrdinal + ") ? Guid.Empty : reader.GetGuid(" + sourceOrdinal + ")";
                     default:
@@ -453,7 +453,7 @@ namespace TierGenerator.Common.Util.MsSql
 				case MsSqlColumnTypeEnum.NTEXT:
 					return "NText";
 				case MsSqlColumnTypeEnum.NUMERIC:
-					return "Real";
+					return "Decimal";
 				case MsSqlColumnTypeEnum.NVARCHAR:
 					return "NVarChar";
 				case MsSqlColumnTypeEnum.TEXT:

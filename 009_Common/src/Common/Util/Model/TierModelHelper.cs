@@ -57,7 +57,7 @@ namespace TierGenerator.Common.Util.Model
 
 		public static IDbColumn GetSqlColumnFromNode(TierModelBuilder bulder, XmlNode node)
 		{
-			IDbColumn column = new MsSqlColumn();
+			IDbColumn column = (bulder.TierModel.Settings.DalDialectEnum == DalDialectEnum.MS_ACCESS) ? (IDbColumn)new MsAccessColumn() : new MsSqlColumn();
 			column.Name = node.Attributes["DbName"].Value;
 			if (node.Attributes["Length"] != null)
 			{

@@ -112,7 +112,7 @@ namespace TierGenerator.Common.Util.Settings
             subNode.Attributes.Append(attribute);
 
             attributeValue = doc.CreateAttribute("value");
-            attributeValue.Value = settings.SolutionPath;
+            attributeValue.Value = settings.SolutionPathText;
             subNode.Attributes.Append(attributeValue);
 
             xmlNode.AppendChild(subNode);
@@ -124,7 +124,7 @@ namespace TierGenerator.Common.Util.Settings
             subNode.Attributes.Append(attribute);
 
             attributeValue = doc.CreateAttribute("value");
-            attributeValue.Value = settings.TierModelPath;
+            attributeValue.Value = settings.TierModelPathText;
             subNode.Attributes.Append(attributeValue);
 
             xmlNode.AppendChild(subNode);
@@ -136,7 +136,7 @@ namespace TierGenerator.Common.Util.Settings
             subNode.Attributes.Append(attribute);
 
             attributeValue = doc.CreateAttribute("value");
-            attributeValue.Value = settings.ModelPath;
+            attributeValue.Value = settings.ModelPathText;
             subNode.Attributes.Append(attributeValue);
 
             xmlNode.AppendChild(subNode);
@@ -148,7 +148,7 @@ namespace TierGenerator.Common.Util.Settings
             subNode.Attributes.Append(attribute);
 
             attributeValue = doc.CreateAttribute("value");
-            attributeValue.Value = settings.IDalPath;
+            attributeValue.Value = settings.IDalPathText;
             subNode.Attributes.Append(attributeValue);
 
             xmlNode.AppendChild(subNode);
@@ -160,7 +160,7 @@ namespace TierGenerator.Common.Util.Settings
             subNode.Attributes.Append(attribute);
 
             attributeValue = doc.CreateAttribute("value");
-            attributeValue.Value = settings.DalPath;
+            attributeValue.Value = settings.DalPathText;
             subNode.Attributes.Append(attributeValue);
 
             xmlNode.AppendChild(subNode);
@@ -172,7 +172,7 @@ namespace TierGenerator.Common.Util.Settings
             subNode.Attributes.Append(attribute);
 
             attributeValue = doc.CreateAttribute("value");
-            attributeValue.Value = settings.BllPath;
+            attributeValue.Value = settings.BllPathText;
             subNode.Attributes.Append(attributeValue);
 
             xmlNode.AppendChild(subNode);

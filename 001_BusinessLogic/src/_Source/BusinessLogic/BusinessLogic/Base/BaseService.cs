@@ -40,6 +40,19 @@ namespace TierGenerator.BusinessLogic.Util
 				return current_session;
 
 		}
+
+		/// <summary>
+		/// 释放当前Session
+		/// 构造指定的Session由调用者释放,此处不释放
+		/// </summary>
+		/// <param name="session">OpenSession取得的Session</param>
+		protected void CloseSession(Session session)
+		{
+			if (current_session == null)
+			{
+				session.Dispose();
+			}
+		}
 		
 	}
 }

@@ -34,10 +34,15 @@ namespace TierGenerator.BusinessLogic.DataBase
 		{
 			IList<ColumnListItemModel> returnValue = new List<ColumnListItemModel> ();
 			//检索并返回DAL执行结果
-			using (Session session = OpenSession())
+			Session session = OpenSession();
+			try
 			{
 				object[] parameters = new object[] { session.Current, returnValue, tableName };
 				DalManager.ExecuteMethod(dalName, "GetColumnList", ref parameters);
+			}
+			finally
+			{
+				CloseSession(session);
 			}
 			return returnValue;
 		}

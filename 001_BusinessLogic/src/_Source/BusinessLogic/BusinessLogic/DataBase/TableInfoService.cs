@@ -32,10 +32,15 @@ namespace TierGenerator.BusinessLogic.DataBase
 			TableInfoModel returnValue;
 			
 			//检索并返回DAL执行结果
-			using (Session session = OpenSession())
+			Session session = OpenSession();
+			try
 			{
 				object[] parameters = new object[] { session.Current, id };
 				returnValue = (TableInfoModel)DalManager.ExecuteMethod(dalName, "GetTableViewInfoById", ref parameters);
+			}
+			finally
+			{
+				CloseSession(session);
 			}
 			return returnValue;
 		}

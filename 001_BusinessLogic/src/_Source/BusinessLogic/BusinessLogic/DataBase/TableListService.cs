@@ -35,10 +35,15 @@ namespace TierGenerator.BusinessLogic.DataBase
 			IList<TableListItemModel> returnValue = new List<TableListItemModel>();
 			
 			//检索并返回DAL执行结果
-			using (Session session = OpenSession())
+			Session session = OpenSession();
+			try
 			{
 				object[] parameters = new object[] { session.Current, returnValue };
 				DalManager.ExecuteMethod(dalName, "GetTableAndViewList", ref parameters);
+			}
+			finally
+			{
+				CloseSession(session);
 			}
 			return returnValue;
 		}
@@ -47,10 +52,15 @@ namespace TierGenerator.BusinessLogic.DataBase
 			IList<TableListItemModel> returnValue = new List<TableListItemModel>();
 			
 			//检索并返回DAL执行结果
-			using (Session session = OpenSession())
+			Session session = OpenSession();
+			try
 			{
 				object[] parameters = new object[] { session.Current, returnValue };
 				DalManager.ExecuteMethod(dalName, "GetTableList", ref parameters);
+			}
+			finally
+			{
+				CloseSession(session);
 			}
 			return returnValue;
 		}
@@ -59,10 +69,15 @@ namespace TierGenerator.BusinessLogic.DataBase
 			IList<TableListItemModel> returnValue = new List<TableListItemModel>();
 			
 			//检索并返回DAL执行结果
-			using (Session session = OpenSession())
+			Session session = OpenSession();
+			try
 			{
 				object[] parameters = new object[] { session.Current, returnValue };
 				DalManager.ExecuteMethod(dalName, "GetViewList", ref parameters);
+			}
+			finally
+			{
+				CloseSession(session);
 			}
 			return returnValue;
 		}

@@ -417,9 +417,9 @@ namespace TierGenerator.Common.Util.Generate.XmlModel
             foreach (ColumnListItemModel column in columns)
             {
                 MsSqlColumnTypeEnum msSqlColumnTypeEnum = MsSqlColumnHelper.GetMsSqlColumnTypeEnum(column.Type);
-                int length = (int)Math.Round(MsSqlColumnHelper.GetLengthDivider(msSqlColumnTypeEnum) * column.Length);
+                int length = (column.Length == -1) ? int.MaxValue : (int)Math.Round(MsSqlColumnHelper.GetLengthDivider(msSqlColumnTypeEnum) * column.Length);
 
-                bool isFixedLengthString = MsSqlColumnHelper.IsFixedLengthString(msSqlColumnTypeEnum);
+                bool isFixedLengthString = MsSqlColumnHelper.IsFixedLengthString(msSqlColumnTypeEnum) && (length < int.MaxValue);
                 
                 XmlNode xmlProperty;
                 if (column == ListItemKeyColumn)
@@ -470,7 +470,7 @@ namespace TierGenerator.Common.Util.Generate.XmlModel
                 xmlDb.Attributes.Append(attributeIsNullable);
 
                 XmlAttribute attributeDbLength = doc.CreateAttribute("Length");
-                attributeDbLength.Value = length.ToString();
+                attributeDbLength.Value = (length < int.MaxValue) ? length.ToString() : "max";
                 xmlDb.Attributes.Append(attributeDbLength);
 
                 xmlProperty.AppendChild(xmlDb);

@@ -15,6 +15,10 @@ namespace TierGenerator.Common.Util
             {
                 return customType + "Model";
             }
+            else if (cSharpTypeEnum == CSharpTypeEnum.ENUM)
+            {
+                return customType;
+            }
             else
             {
                 return GetCSharpTypeName(cSharpTypeEnum);

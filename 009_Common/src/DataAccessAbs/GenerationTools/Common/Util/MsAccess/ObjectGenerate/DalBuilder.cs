@@ -186,7 +186,9 @@ namespace TierGenerator.Common.Util.MsAccess.ObjectGenerate
               dalService.AppendLine("      if (reader.HasRows)");
               dalService.AppendLine("      {");
               dalService.AppendLine("        reader.Read();");
-              dalService.AppendLine(string.Format("        return DataConvertHelper.GetBinaryValue(reader[\"{0}\"]{1});", columnInfo.DbColumn.Name, columnInfo.CSharpColumn.IsGZipped ? ", true" : ""));
+              dalService.AppendLine(string.Format("        byte[] value = DataConvertHelper.GetBinaryValue(reader[\"{0}\"]{1});", columnInfo.DbColumn.Name, columnInfo.CSharpColumn.IsGZipped ? ", true" : ""));
+              dalService.AppendLine("        reader.Close();");
+              dalService.AppendLine("        return value;");
               dalService.AppendLine("      }");
               dalService.AppendLine("      else");
               dalService.AppendLine("      {");
@@ -260,7 +262,7 @@ namespace TierGenerator.Common.Util.MsAccess.ObjectGenerate
           dalService.AppendLine("      if (prms == null)");
           dalService.AppendLine("      {");
 
-          dalService.AppendLine(string.Format("        prms = new OleDbParameter[{0}];", ( itemInfo.UpdatebleCoulumnsCount - 1).ToString()));
+          dalService.AppendLine(string.Format("        prms = new OleDbParameter[{0}];", itemInfo.UpdatebleCoulumnsCount.ToString()));
           dalService.AppendLine(string.Format("        prms[{0}] = new OleDbParameter(\"{1}\", OleDbType.{2}, {3});", 
             index.ToString(), ServiceBuilderHelper.Capitalize(itemInfo.KeyColumn.DbColumn.Name), 
             MsAccessColumnHelper.GetSqlDbTypeString(itemInfo.KeyColumn.DbColumn.Type), 
@@ -322,7 +324,7 @@ namespace TierGenerator.Common.Util.MsAccess.ObjectGenerate
         if (itemInfo.UpdateMethod.NeedToCreate && 
           itemInfo.UpdateMethod.DalAccess)
         {
-          int index = 1;
+          int index = 0;
           string queryName = ServiceBuilderHelper.GetUpdateDalQueryConstantName(itemInfo.ClassName);
 
           dalService.AppendLine(string.Format("    public void Update{0}(ISession session, {0}Model _{1})", itemInfo.ClassName, ServiceBuilderHelper.Decapitalize(itemInfo.ClassName)));
@@ -331,10 +333,6 @@ namespace TierGenerator.Common.Util.MsAccess.ObjectGenerate
           dalService.AppendLine("      if (prms == null)");
           dalService.AppendLine("      {");
           dalService.AppendLine(string.Format("        prms = new OleDbParameter[{0}];", itemInfo.UpdatebleCoulumnsCount.ToString()));
-          dalService.AppendLine(string.Format("        prms[0] = new OleDbParameter(\"{0}\", OleDbType.{1}, {2});", 
-            ServiceBuilderHelper.Capitalize(itemInfo.KeyColumn.DbColumn.Name), 
-            MsAccessColumnHelper.GetSqlDbTypeString(itemInfo.KeyColumn.DbColumn.Type), 
-            itemInfo.KeyColumn.DbColumn.Length));
 
           foreach (ColumnInfo column in itemInfo.ColumnList)
           {
@@ -347,13 +345,18 @@ namespace TierGenerator.Common.Util.MsAccess.ObjectGenerate
             }
           }
 
+          // OleDb binds by position: the key comes last, as in the WHERE clause
+          dalService.AppendLine(string.Format("        prms[{0}] = new OleDbParameter(\"{1}\", OleDbType.{2}, {3});", 
+            index.ToString(), ServiceBuilderHelper.Capitalize(itemInfo.KeyColumn.DbColumn.Name), 
+            MsAccessColumnHelper.GetSqlDbTypeString(itemInfo.KeyColumn.DbColumn.Type), 
+            itemInfo.KeyColumn.DbColumn.Length));
+
           dalService.AppendLine();
           dalService.AppendLine(string.Format("        SqlHelperParameterCacheMy.CacheParameterSet({0}, prms);", queryName));
           dalService.AppendLine("      }");
           dalService.AppendLine();
 
           index = 0;
-          dalService.AppendLine(GetFillParameterSetFromModel(index++, itemInfo.ClassName, itemInfo.KeyColumn));
 
           foreach (ColumnInfo column in itemInfo.ColumnList)
           {
@@ -363,6 +366,7 @@ namespace TierGenerator.Common.Util.MsAccess.ObjectGenerate
               index++;
             }
           }
+          dalService.AppendLine(GetFillParameterSetFromModel(index, itemInfo.ClassName, itemInfo.KeyColumn));
 
           dalService.AppendLine();
           dalService.AppendLine("      Session sqlSession = Session.GetSqlSession(session);");
@@ -1248,7 +1252,7 @@ namespace TierGenerator.Common.Util.MsAccess.ObjectGenerate
 
       foreach (ColumnInfo columnInfo in columnList)
       {
-        if (columnInfo.IsReadOnly)
+        if (columnInfo.IsReadOnly || columnInfo.IsPrimaryKey)
         {
           continue;
         }
@@ -1258,13 +1262,13 @@ namespace TierGenerator.Common.Util.MsAccess.ObjectGenerate
           sb.Append(", ");
         }
 
-        if (!columnInfo.IsBlob || (columnInfo.IsBlob && columnInfo.CSharpColumn.NeedSeparateLoad))
+        if (!columnInfo.IsBlob || (columnInfo.IsBlob && !columnInfo.CSharpColumn.NeedSeparateLoad))
         {
           sb.Append(string.Format("{0}=@{1}", columnInfo.DbColumn.Name, ServiceBuilderHelper.Capitalize(columnInfo.DbColumn.Name)));
         }
         else
         {
-          sb.Append(string.Format("{0}=ISNULL(@{1},{0})", columnInfo.DbColumn.Name, ServiceBuilderHelper.Capitalize(columnInfo.DbColumn.Name)));
+          sb.Append(string.Format("{0}=IIF(ISNULL(@{1}),{0},@{1})", columnInfo.DbColumn.Name, ServiceBuilderHelper.Capitalize(columnInfo.DbColumn.Name)));
         }
       }
 

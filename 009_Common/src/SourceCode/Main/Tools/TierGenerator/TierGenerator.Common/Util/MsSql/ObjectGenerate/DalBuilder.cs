@@ -230,7 +230,9 @@ namespace TierGenerator.Common.Util.MsSql.ObjectGenerate
             dalService.AppendLine("\t\t\tif (reader.HasRows)");
             dalService.AppendLine("\t\t\t{");
             dalService.AppendLine("\t\t\t\treader.Read();");
-            dalService.AppendLine(String.Format("\t\t\t\treturn DataConvertHelper.GetBinaryValue(reader[\"{0}\"]{1});", columnInfo.DbColumn.Name, columnInfo.CSharpColumn.IsGZipped ? ", true" : ""));
+            dalService.AppendLine(String.Format("\t\t\t\tbyte[] value = DataConvertHelper.GetBinaryValue(reader[\"{0}\"]{1});", columnInfo.DbColumn.Name, columnInfo.CSharpColumn.IsGZipped ? ", true" : ""));
+            dalService.AppendLine("\t\t\t\treader.Close();");
+            dalService.AppendLine("\t\t\t\treturn value;");
             dalService.AppendLine("\t\t\t}");
             dalService.AppendLine("\t\t\telse");
             dalService.AppendLine("\t\t\t{");
@@ -396,7 +398,7 @@ namespace TierGenerator.Common.Util.MsSql.ObjectGenerate
 
             dalService.AppendLine("\t\t\tif (prms == null)");
             dalService.AppendLine("\t\t\t{");
-            dalService.AppendLine(String.Format("\t\t\t\tprms = new SqlParameter[{0}];", (itemInfo.UpdatebleCoulumnsCount - 1).ToString()));
+            dalService.AppendLine(String.Format("\t\t\t\tprms = new SqlParameter[{0}];", itemInfo.UpdatebleCoulumnsCount.ToString()));
 
             dalService.AppendLine(this.GetDeclareMiltipleParameterFromModel("prms", itemInfo.KeyColumn, index));
             index++;
@@ -1623,7 +1625,7 @@ namespace TierGenerator.Common.Util.MsSql.ObjectGenerate
           fieldValuePairs.Append(", ");
         }
 
-        if (!columnInfo.IsBlob || (columnInfo.IsBlob && columnInfo.CSharpColumn.NeedSeparateLoad))
+        if (!columnInfo.IsBlob || (columnInfo.IsBlob && !columnInfo.CSharpColumn.NeedSeparateLoad))
         {
           fieldValuePairs.Append(String.Format("{0}=@{1}", columnInfo.DbColumn.Name, ServiceBuilderHelper.Capitalize(columnInfo.DbColumn.Name)));
         }
