@@ -14,16 +14,16 @@ namespace TierGenerator.MsSqlDal
     {
         #region Members and Constructors
 
-        private SqlConnection _session;
+        private SqlConnection _connection;
         private SqlTransaction _transaction;
         private Guid uid = Guid.NewGuid();
 
         public Session()
         {
-            _session = new SqlConnection(ApplicationSettingHandler.GetApplicationSetting("DatabaseConnection"));
+            _connection = new SqlConnection(ApplicationSettingHandler.GetApplicationSetting("DatabaseConnection"));
             try
             {
-                _session.Open();
+                _connection.Open();
             }
             catch (Exception ex)
             {
@@ -33,7 +33,7 @@ namespace TierGenerator.MsSqlDal
 
         #endregion Members and Constructors
 
-        #region Database Mothod
+        #region Database Methods
 
         public static Session GetSqlSession(ISession session)
         {
@@ -49,7 +49,7 @@ namespace TierGenerator.MsSqlDal
 
         public void BeginTransaction()
         {
-            _transaction = _session.BeginTransaction(IsolationLevel.ReadCommitted);
+            _transaction = _connection.BeginTransaction(IsolationLevel.ReadCommitted);
         }
 
         public void CommitTransaction()
@@ -78,8 +78,8 @@ namespace TierGenerator.MsSqlDal
 
         public void Dispose()
         {
-              _session.Dispose();
-              GC.SuppressFinalize(_session);
+              _connection.Dispose();
+              GC.SuppressFinalize(_connection);
               GC.SuppressFinalize(this);
         }
 
@@ -95,7 +95,7 @@ namespace TierGenerator.MsSqlDal
                 return SqlHelper.ExecuteReader(_transaction, commandType, commandText);
             }
             else
-                return SqlHelper.ExecuteReader(_session, commandType, commandText);
+                return SqlHelper.ExecuteReader(_connection, commandType, commandText);
         }
 
         public SqlDataReader ExecuteReader(CommandType commandType, string commandText, params SqlParameter[] commandParameters)
@@ -105,7 +105,7 @@ namespace TierGenerator.MsSqlDal
                 return SqlHelper.ExecuteReader(_transaction, commandType, commandText, commandParameters);
             }
             else
-                return SqlHelper.ExecuteReader(_session, commandType, commandText, commandParameters);
+                return SqlHelper.ExecuteReader(_connection, commandType, commandText, commandParameters);
         }
 
         public SqlDataReader ExecuteReader(string spName, params object[] parameterValues)
@@ -115,7 +115,7 @@ namespace TierGenerator.MsSqlDal
                 return SqlHelper.ExecuteReader(_transaction, spName, parameterValues);
             }
             else
-                return SqlHelper.ExecuteReader(_session, spName, parameterValues);
+                return SqlHelper.ExecuteReader(_connection, spName, parameterValues);
         }
 
         #endregion

@@ -376,8 +376,8 @@ namespace TierGenerator.WinUI
 			TableListItemModel infoTable = InfoComboBox.SelectedItem as TableListItemModel;
 			if (infoTable != null)
 			{
-				string search1 = String.Empty;
-				string search2 = String.Empty;
+				string namespaceName = String.Empty;
+				string serviceName = String.Empty;
 				foreach (Match match in NamespaceServiceRegex.Matches (infoTable.Name))
 				{
 					if (match.Groups.Count == 3)
@@ -386,33 +386,33 @@ namespace TierGenerator.WinUI
 						{
 							if (match.Groups[1].Value.StartsWith ("tbl"))
 							{
-								search1 = match.Groups[1].Value.Substring(3);
+								namespaceName = match.Groups[1].Value.Substring(3);
 							}
 							else if (match.Groups[1].Value.StartsWith ("vw"))
 							{
-								search1 = match.Groups[1].Value.Substring(2);
+								namespaceName = match.Groups[1].Value.Substring(2);
 							}	
-							search2 = match.Groups[2].Value;
+							serviceName = match.Groups[2].Value;
 						}					
 					}
 				}
 
 				// set namespace
-				if (!string.IsNullOrEmpty (search1))
+				if (!string.IsNullOrEmpty (namespaceName))
 				{
-					NamespaceTextBox.Text = search1;
+					NamespaceTextBox.Text = namespaceName;
 				}
 
 				// set names
-				if (!string.IsNullOrEmpty (search2))
+				if (!string.IsNullOrEmpty (serviceName))
 				{
-					InfoModelNameTextBox.Text = search2 + "Info";
-					ListItemModelNameTextBox.Text = search2 + "ListItem";
-					ServiceTextBox.Text = search2;
+					InfoModelNameTextBox.Text = serviceName + "Info";
+					ListItemModelNameTextBox.Text = serviceName + "ListItem";
+					ServiceTextBox.Text = serviceName;
 				}
 
 				// search selection of list combobox
-				string infoTableName = search1 + "_" + search2;
+				string infoTableName = namespaceName + "_" + serviceName;
 				foreach (TableListItemModel listItemTable in ListItemComboBox.Items)
 				{
 					if (listItemTable.Name.EndsWith (infoTableName))

@@ -218,14 +218,14 @@ namespace TierGenerator.Common.Util.Generate
 
         public static string GetMethodDalQueryConstantName(string selectMethodName)
         {
-            return ConverNameToDalConstant(selectMethodName);
+            return ConvertNameToDalConstant(selectMethodName);
         }
 
         public static string GetSelectDalQueryConstantName(string className, string key)
         {
             StringBuilder constantName = new StringBuilder();
             constantName.Append("GET_");
-            constantName.Append(ConverNameToDalConstant(className));            
+            constantName.Append(ConvertNameToDalConstant(className));            
             constantName.Append("_BY_");
             constantName.Append(key.ToUpper());
 
@@ -236,7 +236,7 @@ namespace TierGenerator.Common.Util.Generate
         {
             StringBuilder constantName = new StringBuilder();
             constantName.Append("GET_");
-            constantName.Append(ConverNameToDalConstant(className));
+            constantName.Append(ConvertNameToDalConstant(className));
             constantName.Append("_");
             constantName.Append(columnName.ToUpper());
             constantName.Append("_BY_");
@@ -249,7 +249,7 @@ namespace TierGenerator.Common.Util.Generate
         {
             StringBuilder constantName = new StringBuilder();
             constantName.Append("INSERT_");
-            constantName.Append(ConverNameToDalConstant(className));
+            constantName.Append(ConvertNameToDalConstant(className));
 
             return constantName.ToString();
         }
@@ -258,7 +258,7 @@ namespace TierGenerator.Common.Util.Generate
         {
             StringBuilder constantName = new StringBuilder();
             constantName.Append("UPDATE_");
-            constantName.Append(ConverNameToDalConstant(className));
+            constantName.Append(ConvertNameToDalConstant(className));
 
             return constantName.ToString();
         }
@@ -267,14 +267,14 @@ namespace TierGenerator.Common.Util.Generate
         {
             StringBuilder constantName = new StringBuilder();
             constantName.Append("DELETE_");
-            constantName.Append(ConverNameToDalConstant(className));
+            constantName.Append(ConvertNameToDalConstant(className));
             constantName.Append("_BY_");
             constantName.Append(key.ToUpper());
 
             return constantName.ToString();
         }
 
-        private static string ConverNameToDalConstant(string className)
+        private static string ConvertNameToDalConstant(string className)
         {
             StringBuilder constantName = new StringBuilder();
             MatchCollection mc = Regex.Matches(className, "([A-Z]+[a-z]*)");

@@ -169,7 +169,7 @@ namespace TierGenerator.Common.Util.Model
 			}
 		}
 
-		public int UpdatebleCoulumnsCount
+		public int UpdatableColumnsCount
 		{
 			get
 			{

@@ -13,7 +13,7 @@ namespace TierGenerator.Common.Util.Model
 
         public TierModel()
         {
-            additionalDeclarationList = String.Empty;
+            additionalUsingString = String.Empty;
             declarationList = new List<Declaration>();
             includeList = new List<Include>();
             itemInfoList = new List<ItemInfo>();
@@ -76,13 +76,13 @@ namespace TierGenerator.Common.Util.Model
         }
 
 
-        String additionalDeclarationList;
+        String additionalUsingString;
 
         public string AdditionalUsingString
         {
             get
             {
-                if (String.IsNullOrEmpty(additionalDeclarationList))
+                if (String.IsNullOrEmpty(additionalUsingString))
                 {
                     StringBuilder usingSb = new StringBuilder(500);
 
@@ -93,28 +93,28 @@ namespace TierGenerator.Common.Util.Model
                         string _namespace = ServiceBuilderHelper.GetNamespaceFromFullTypeName(declaration.FullType);
 
                         // check that the namespace was not processed yet
-                        bool add = false;
+                        bool isVisited = false;
                         foreach (string visitedNamespace in visitedNamespaceList)
                         {
                              if (_namespace.Equals(visitedNamespace)) 
                              {
-                                 add = true;
+                                 isVisited = true;
                                  break;   
                              }
                         }
 
                         // generate the using string
-                        if (!add)
+                        if (!isVisited)
                         {
                             usingSb.AppendLine(String.Format("using {0};", _namespace));
                             visitedNamespaceList.Add(_namespace);
                         }
                     }
 
-                    additionalDeclarationList = usingSb.ToString();
+                    additionalUsingString = usingSb.ToString();
                 }
 
-                return additionalDeclarationList;
+                return additionalUsingString;
             }
         }
 
@@ -214,12 +214,9 @@ namespace TierGenerator.Common.Util.Model
                     }
                 }
 
-                ListItem item;
-
                 foreach (ListItem listItem in ListItemList)
                 {
-                    item = listItem;
-                    if (item.ClassName == type)
+                    if (listItem.ClassName == type)
                     {
                         attr.IsLocal = true;
                         attr.IsListItem = true;

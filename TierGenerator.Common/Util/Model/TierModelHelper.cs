@@ -11,7 +11,7 @@ namespace TierGenerator.Common.Util.Model
 	{
 		// --------- Parser --------------//
 
-		public static CSharpColumn GetCSharpColumnFromNode(TierModelBuilder bulder, XmlNode csNode)
+		public static CSharpColumn GetCSharpColumnFromNode(TierModelBuilder builder, XmlNode csNode)
 		{
 			CSharpColumn column = new CSharpColumn();
 			if (csNode.HasChildNodes)
@@ -55,9 +55,9 @@ namespace TierGenerator.Common.Util.Model
 			return column;
 		}
 
-		public static IDbColumn GetSqlColumnFromNode(TierModelBuilder bulder, XmlNode node)
+		public static IDbColumn GetSqlColumnFromNode(TierModelBuilder builder, XmlNode node)
 		{
-			IDbColumn column = (bulder.TierModel.Settings.DalDialectEnum == DalDialectEnum.MS_ACCESS) ? (IDbColumn)new MsAccessColumn() : new MsSqlColumn();
+			IDbColumn column = (builder.TierModel.Settings.DalDialectEnum == DalDialectEnum.MS_ACCESS) ? (IDbColumn)new MsAccessColumn() : new MsSqlColumn();
 			column.Name = node.Attributes["DbName"].Value;
 			if (node.Attributes["Length"] != null)
 			{
@@ -71,18 +71,18 @@ namespace TierGenerator.Common.Util.Model
 				}
 			}
 			column.IsNullable = bool.Parse(node.Attributes["IsNullable"].Value.ToLower());
-			if (bulder.TierModel.Settings.DalDialectEnum == DalDialectEnum.MS_SQL)
+			if (builder.TierModel.Settings.DalDialectEnum == DalDialectEnum.MS_SQL)
 			{
 				column.Type = MsSqlColumnHelper.GetMsSqlTypeColumn(node.Attributes["DbType"].Value);
 			}
-			else if (bulder.TierModel.Settings.DalDialectEnum == DalDialectEnum.MS_ACCESS)
+			else if (builder.TierModel.Settings.DalDialectEnum == DalDialectEnum.MS_ACCESS)
 			{
 				column.Type = MsAccessColumnHelper.GetMsAccessTypeColumn(node.Attributes["DbType"].Value);
 			}
 			return column;
 		}
 
-		public static ColumnInfo ParseColumn(TierModelBuilder bulder, XmlNode columnNode)
+		public static ColumnInfo ParseColumn(TierModelBuilder builder, XmlNode columnNode)
 		{
 			bool isKey = columnNode.Name == "KeyProperty";
 			ColumnInfo columnInfo = new ColumnInfo(isKey);
@@ -106,8 +106,8 @@ namespace TierGenerator.Common.Util.Model
 				}
 			}
 			columnInfo.Comment = columnNode.SelectSingleNode("Comment").InnerText;
-			columnInfo.CSharpColumn = TierModelHelper.GetCSharpColumnFromNode(bulder, columnNode.SelectSingleNode("CSharp"));
-			columnInfo.DbColumn = TierModelHelper.GetSqlColumnFromNode(bulder, columnNode.SelectSingleNode("Db"));
+			columnInfo.CSharpColumn = TierModelHelper.GetCSharpColumnFromNode(builder, columnNode.SelectSingleNode("CSharp"));
+			columnInfo.DbColumn = TierModelHelper.GetSqlColumnFromNode(builder, columnNode.SelectSingleNode("Db"));
 			return columnInfo;
 		}
 	}

@@ -29,59 +29,59 @@ namespace TierGenerator.Common.Util.Settings
         public static TierGeneratorSettings LoadSettings(string settingsPath, string startUpPath)
         {
             TierGeneratorSettings settings = new TierGeneratorSettings();
-            string path;
+            string value;
 
             XmlDocument doc = new XmlDocument();
             doc.Load(settingsPath);
 
             XmlNode config = doc.SelectSingleNode("/settings/add[@key='Solution']");
-            path = config.Attributes["value"].Value;
-            settings.Solution = path;
+            value = config.Attributes["value"].Value;
+            settings.Solution = value;
 
             config = doc.SelectSingleNode("/settings/add[@key='SolutionPath']");
-            path = config.Attributes["value"].Value;
-            settings.SolutionPathText = path;
-            settings.SolutionPath = ParseSettingString(path, startUpPath);
+            value = config.Attributes["value"].Value;
+            settings.SolutionPathText = value;
+            settings.SolutionPath = ParseSettingString(value, startUpPath);
 
             config = doc.SelectSingleNode("/settings/add[@key='TierModelPath']");
-            path = config.Attributes["value"].Value;
-            settings.TierModelPathText = path;
-            settings.TierModelPath = ParseSettingString(path, startUpPath);
+            value = config.Attributes["value"].Value;
+            settings.TierModelPathText = value;
+            settings.TierModelPath = ParseSettingString(value, startUpPath);
 
             config = doc.SelectSingleNode("/settings/add[@key='ModelPath']");
-            path = config.Attributes["value"].Value;
-            settings.ModelPathText = path;
-            settings.ModelPath = ParseSettingString(path, startUpPath);
+            value = config.Attributes["value"].Value;
+            settings.ModelPathText = value;
+            settings.ModelPath = ParseSettingString(value, startUpPath);
 
             config = doc.SelectSingleNode("/settings/add[@key='IDalPath']");
-            path = config.Attributes["value"].Value;
-            settings.IDalPathText = path;
-            settings.IDalPath = ParseSettingString(path, startUpPath);
+            value = config.Attributes["value"].Value;
+            settings.IDalPathText = value;
+            settings.IDalPath = ParseSettingString(value, startUpPath);
 
             config = doc.SelectSingleNode("/settings/add[@key='DalPath']");
-            path = config.Attributes["value"].Value;
-            settings.DalPathText = path;
-            settings.DalPath = ParseSettingString(path, startUpPath);
+            value = config.Attributes["value"].Value;
+            settings.DalPathText = value;
+            settings.DalPath = ParseSettingString(value, startUpPath);
 
             config = doc.SelectSingleNode("/settings/add[@key='BllPath']");
-            path = config.Attributes["value"].Value;
-            settings.BllPathText = path;
-            settings.BllPath = ParseSettingString(path, startUpPath);
+            value = config.Attributes["value"].Value;
+            settings.BllPathText = value;
+            settings.BllPath = ParseSettingString(value, startUpPath);
 
             config = doc.SelectSingleNode("/settings/add[@key='DalDialect']");
-            path = config.Attributes["value"].Value;
-            settings.DalDialect = path;
+            value = config.Attributes["value"].Value;
+            settings.DalDialect = value;
 
             config = doc.SelectSingleNode("/settings/add[@key='Culture']");
-            path = config.Attributes["value"].Value;
-            if (!string.IsNullOrEmpty(path))
-                settings.Cultures = path.Split('|');
+            value = config.Attributes["value"].Value;
+            if (!string.IsNullOrEmpty(value))
+                settings.Cultures = value.Split('|');
 
             config = doc.SelectSingleNode("/settings/add[@key='ResGenPath']");
-            path = config.Attributes["value"].Value;
-            if (!string.IsNullOrEmpty(path))
+            value = config.Attributes["value"].Value;
+            if (!string.IsNullOrEmpty(value))
             {
-                settings.ResGenPath = path;
+                settings.ResGenPath = value;
             }
 
             return settings;

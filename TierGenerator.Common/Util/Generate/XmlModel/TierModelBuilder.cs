@@ -106,21 +106,21 @@ namespace TierGenerator.Common.Util.Generate.XmlModel
 
                 string xmlFileName = Path.Combine(TierModel.Settings.TierModelPath, path);
 
-                TierModelBuilder pareTierModelBuilder = null;
-                if (!TryGetParentFromPath(xmlFileName, out pareTierModelBuilder))
+                TierModelBuilder includedTierModelBuilder = null;
+                if (!TryGetParentFromPath(xmlFileName, out includedTierModelBuilder))
                 {
-                    pareTierModelBuilder = new TierModelBuilder(this, TierModel.Settings, xmlFileName);
-                    pareTierModelBuilder.Parse();
+                    includedTierModelBuilder = new TierModelBuilder(this, TierModel.Settings, xmlFileName);
+                    includedTierModelBuilder.Parse();
                 }
 
-                IItem item = pareTierModelBuilder.TierModel.GetItemInfoByName(type);
+                IItem item = includedTierModelBuilder.TierModel.GetItemInfoByName(type);
 
                 if (item == null)
                 {
-                    item = pareTierModelBuilder.TierModel.GetListItemByName(type);
+                    item = includedTierModelBuilder.TierModel.GetListItemByName(type);
                 }
 
-                Include include = new Include(item, pareTierModelBuilder.TierModel.Namespace, pareTierModelBuilder.TierModel.ServiceName, path, type);
+                Include include = new Include(item, includedTierModelBuilder.TierModel.Namespace, includedTierModelBuilder.TierModel.ServiceName, path, type);
                 TierModel.IncludeList.Add(include);
             }
         }

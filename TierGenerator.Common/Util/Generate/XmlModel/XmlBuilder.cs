@@ -207,8 +207,8 @@ namespace TierGenerator.Common.Util.Generate.XmlModel
             attributeParent.Value = string.Empty;
             itemNode.Attributes.Append(attributeParent);
 
-            XmlNode xmlComment1 = doc.CreateNode(XmlNodeType.Element, "Comment", null);
-            itemNode.AppendChild(xmlComment1);
+            XmlNode xmlComment = doc.CreateNode(XmlNodeType.Element, "Comment", null);
+            itemNode.AppendChild(xmlComment);
 
             GenerateItemInfoPropertiesXmlModel(itemNode, columns);
             GenerateItemInfoBasicMethods(itemNode);
@@ -402,8 +402,8 @@ namespace TierGenerator.Common.Util.Generate.XmlModel
             attributeParent.Value = string.Empty;
             itemNode.Attributes.Append(attributeParent);
 
-            XmlNode xmlComment1 = doc.CreateNode(XmlNodeType.Element, "Comment", null);
-            itemNode.AppendChild(xmlComment1);
+            XmlNode xmlComment = doc.CreateNode(XmlNodeType.Element, "Comment", null);
+            itemNode.AppendChild(xmlComment);
 
             GenerateListItemPropertiesXmlModel(itemNode, columns);
 
@@ -484,9 +484,9 @@ namespace TierGenerator.Common.Util.Generate.XmlModel
 
             XmlNode xmlSelectMethod = doc.CreateNode(XmlNodeType.Element, "SelectMethod", null);
 
-            XmlAttribute attributeSelectMethodNeedToCreate = doc.CreateAttribute("Name");
-            attributeSelectMethodNeedToCreate.Value = string.Format("Get{0}", ServiceBuilderHelper.GetListServiceName(this.ListItemModel));
-            xmlSelectMethod.Attributes.Append(attributeSelectMethodNeedToCreate);
+            XmlAttribute attributeSelectMethodName = doc.CreateAttribute("Name");
+            attributeSelectMethodName.Value = string.Format("Get{0}", ServiceBuilderHelper.GetListServiceName(this.ListItemModel));
+            xmlSelectMethod.Attributes.Append(attributeSelectMethodName);
 
             XmlNode xmlComment = doc.CreateNode(XmlNodeType.Element, "Comment", null);
             xmlSelectMethod.AppendChild(xmlComment);
@@ -506,17 +506,17 @@ namespace TierGenerator.Common.Util.Generate.XmlModel
             xmlSelectMethod.AppendChild(xmlResult);
 
             
-            XmlNode xmlDb = doc.CreateNode(XmlNodeType.Element, "Sql", null);
+            XmlNode xmlSql = doc.CreateNode(XmlNodeType.Element, "Sql", null);
 
 
             XmlNode xmlQuery = doc.CreateNode(XmlNodeType.Element, "Query", null);
 
             string defaultSelectQuery = "SELECT * FROM " + view.Name;
-            XmlCDataSection xmlSelectURLData = doc.CreateCDataSection(defaultSelectQuery);
-            xmlQuery.AppendChild(xmlSelectURLData);
-            xmlDb.AppendChild(xmlQuery);
+            XmlCDataSection xmlQueryData = doc.CreateCDataSection(defaultSelectQuery);
+            xmlQuery.AppendChild(xmlQueryData);
+            xmlSql.AppendChild(xmlQuery);
 
-            xmlSelectMethod.AppendChild(xmlDb);
+            xmlSelectMethod.AppendChild(xmlSql);
 
             doc.DocumentElement.AppendChild(xmlSelectMethod);
         }

@@ -262,7 +262,7 @@ namespace TierGenerator.Common.Util.MsAccess.ObjectGenerate
           dalService.AppendLine("      if (prms == null)");
           dalService.AppendLine("      {");
 
-          dalService.AppendLine(string.Format("        prms = new OleDbParameter[{0}];", itemInfo.UpdatebleCoulumnsCount.ToString()));
+          dalService.AppendLine(string.Format("        prms = new OleDbParameter[{0}];", itemInfo.UpdatableColumnsCount.ToString()));
           dalService.AppendLine(string.Format("        prms[{0}] = new OleDbParameter(\"{1}\", OleDbType.{2}, {3});", 
             index.ToString(), ServiceBuilderHelper.Capitalize(itemInfo.KeyColumn.DbColumn.Name), 
             MsAccessColumnHelper.GetSqlDbTypeString(itemInfo.KeyColumn.DbColumn.Type), 
@@ -332,7 +332,7 @@ namespace TierGenerator.Common.Util.MsAccess.ObjectGenerate
           dalService.AppendLine(string.Format("      OleDbParameter[] prms = SqlHelperParameterCacheMy.GetSpParameterSet({0});", queryName));
           dalService.AppendLine("      if (prms == null)");
           dalService.AppendLine("      {");
-          dalService.AppendLine(string.Format("        prms = new OleDbParameter[{0}];", itemInfo.UpdatebleCoulumnsCount.ToString()));
+          dalService.AppendLine(string.Format("        prms = new OleDbParameter[{0}];", itemInfo.UpdatableColumnsCount.ToString()));
 
           foreach (ColumnInfo column in itemInfo.ColumnList)
           {
@@ -937,7 +937,7 @@ namespace TierGenerator.Common.Util.MsAccess.ObjectGenerate
         }
         else
         {
-          string columnName = "reader[0]";
+          string value = "reader[0]";
 
           if (udfInfo.ReturnType == CSharpTypeEnum.ENUM)
           {
@@ -955,7 +955,7 @@ namespace TierGenerator.Common.Util.MsAccess.ObjectGenerate
             dalService.AppendLine();
             dalService.AppendLine("      if (reader.Read())");
             dalService.AppendLine("      {");
-            dalService.AppendLine(string.Format("        {0} val = reader[0] != DBNull.Value ? {1} : {2};", CSharpTypeHelper.GetCSharpTypeName(udfInfo.ReturnType), MsAccessColumnHelper.GetMsAccessValue(dbColumnType, columnName), CSharpTypeHelper.GetCSharpNull(udfInfo.ReturnType, udfInfo.Type)));
+            dalService.AppendLine(string.Format("        {0} val = reader[0] != DBNull.Value ? {1} : {2};", CSharpTypeHelper.GetCSharpTypeName(udfInfo.ReturnType), MsAccessColumnHelper.GetMsAccessValue(dbColumnType, value), CSharpTypeHelper.GetCSharpNull(udfInfo.ReturnType, udfInfo.Type)));
             dalService.AppendLine("        reader.Close();");
             dalService.AppendLine("        return val;");
           }
@@ -1278,13 +1278,13 @@ namespace TierGenerator.Common.Util.MsAccess.ObjectGenerate
     string GetListRowPropertyFromDataReader(ColumnInfo column)
     {
       StringBuilder sb = new StringBuilder();
-      string columnName = "reader[\"" + column.DbColumn.Name + "\"]";
+      string value = "reader[\"" + column.DbColumn.Name + "\"]";
 
       sb.Append(
         string.Format("row.Add{0}(\"{1}\", ({2}) (reader[\"{3}\"] != DBNull.Value ? {4} : {5}));",
         ServiceBuilderHelper.Capitalize(CSharpTypeHelper.GetCSharpTypeName(column.CSharpColumn)), 
         column.CSharpColumn.Name, CSharpTypeHelper.GetCSharpTypeName(column.CSharpColumn), 
-        column.DbColumn.Name, MsAccessColumnHelper.GetMsAccessValue(column.DbColumn.Type, columnName),
+        column.DbColumn.Name, MsAccessColumnHelper.GetMsAccessValue(column.DbColumn.Type, value),
         CSharpTypeHelper.GetCSharpNull(column.CSharpColumn.Type, column.CSharpColumn.CustomType)));
 
       return sb.ToString();
@@ -1293,7 +1293,7 @@ namespace TierGenerator.Common.Util.MsAccess.ObjectGenerate
     string GetFillInstancePropertyFromDataReader(string instance, ColumnInfo column)
     {
       StringBuilder sb = new StringBuilder();
-      string columnName = "reader[\"" + column.DbColumn.Name + "\"]";
+      string value = "reader[\"" + column.DbColumn.Name + "\"]";
 
       sb.Append(instance);
       sb.Append(".");
@@ -1302,7 +1302,7 @@ namespace TierGenerator.Common.Util.MsAccess.ObjectGenerate
 
       if (!string.IsNullOrEmpty(column.CSharpColumn.CustomConvertStringFromDb))
       {
-        sb.Append(string.Format(column.CSharpColumn.CustomConvertStringFromDb, columnName));
+        sb.Append(string.Format(column.CSharpColumn.CustomConvertStringFromDb, value));
       }
       else
       {

@@ -303,7 +303,7 @@ namespace TierGenerator.Common.Util.MsSql.ObjectGenerate
           // Special handle for guid keys, whic should be generated within the insert
           if ((int)MsSqlColumnTypeEnum.UNIQUEIDENTIFIER == itemInfo.KeyColumn.DbColumn.Type.Type)
           {
-            int propertyCount = (itemInfo.KeyColumn.NeedToGenerate) ? itemInfo.UpdatebleCoulumnsCount - 1 : itemInfo.UpdatebleCoulumnsCount;
+            int propertyCount = (itemInfo.KeyColumn.NeedToGenerate) ? itemInfo.UpdatableColumnsCount - 1 : itemInfo.UpdatableColumnsCount;
 
             dalService.AppendLine(String.Format("\t\tpublic void Insert{0}(ISession session, {0}Model _{1})",
               itemInfo.ClassName,
@@ -319,7 +319,7 @@ namespace TierGenerator.Common.Util.MsSql.ObjectGenerate
 
             if (!itemInfo.KeyColumn.NeedToGenerate)
             {
-              dalService.AppendLine(this.GetDeclareMiltipleParameterFromModel("prms", itemInfo.KeyColumn, index));
+              dalService.AppendLine(this.GetDeclareMultipleParameterFromModel("prms", itemInfo.KeyColumn, index));
               index = 1;
             }
 
@@ -330,7 +330,7 @@ namespace TierGenerator.Common.Util.MsSql.ObjectGenerate
                 continue;
               }
 
-              dalService.AppendLine(this.GetDeclareMiltipleParameterFromModel("prms", columnInfo, index));
+              dalService.AppendLine(this.GetDeclareMultipleParameterFromModel("prms", columnInfo, index));
               index++;
             }
             dalService.AppendLine();
@@ -398,9 +398,9 @@ namespace TierGenerator.Common.Util.MsSql.ObjectGenerate
 
             dalService.AppendLine("\t\t\tif (prms == null)");
             dalService.AppendLine("\t\t\t{");
-            dalService.AppendLine(String.Format("\t\t\t\tprms = new SqlParameter[{0}];", itemInfo.UpdatebleCoulumnsCount.ToString()));
+            dalService.AppendLine(String.Format("\t\t\t\tprms = new SqlParameter[{0}];", itemInfo.UpdatableColumnsCount.ToString()));
 
-            dalService.AppendLine(this.GetDeclareMiltipleParameterFromModel("prms", itemInfo.KeyColumn, index));
+            dalService.AppendLine(this.GetDeclareMultipleParameterFromModel("prms", itemInfo.KeyColumn, index));
             index++;
             foreach (ColumnInfo columnInfo in itemInfo.ColumnList)
             {
@@ -409,7 +409,7 @@ namespace TierGenerator.Common.Util.MsSql.ObjectGenerate
                 continue;
               }
 
-              dalService.AppendLine(this.GetDeclareMiltipleParameterFromModel("prms", columnInfo, index));
+              dalService.AppendLine(this.GetDeclareMultipleParameterFromModel("prms", columnInfo, index));
               index++;
             }
             dalService.AppendLine();
@@ -472,9 +472,9 @@ namespace TierGenerator.Common.Util.MsSql.ObjectGenerate
 
           dalService.AppendLine("\t\t\tif (prms == null)");
           dalService.AppendLine("\t\t\t{");
-          dalService.AppendLine(String.Format("\t\t\t\tprms = new SqlParameter[{0}];", itemInfo.UpdatebleCoulumnsCount.ToString()));
+          dalService.AppendLine(String.Format("\t\t\t\tprms = new SqlParameter[{0}];", itemInfo.UpdatableColumnsCount.ToString()));
 
-          dalService.AppendLine(this.GetDeclareMiltipleParameterFromModel("prms", itemInfo.KeyColumn, 0));
+          dalService.AppendLine(this.GetDeclareMultipleParameterFromModel("prms", itemInfo.KeyColumn, 0));
           foreach (ColumnInfo columnInfo in itemInfo.ColumnList)
           {
             if (columnInfo.IsPrimaryKey || columnInfo.IsReadOnly)
@@ -482,7 +482,7 @@ namespace TierGenerator.Common.Util.MsSql.ObjectGenerate
               continue;
             }
 
-            dalService.AppendLine(this.GetDeclareMiltipleParameterFromModel("prms", columnInfo, index));
+            dalService.AppendLine(this.GetDeclareMultipleParameterFromModel("prms", columnInfo, index));
             index++;
           }
           dalService.AppendLine();
@@ -1825,7 +1825,7 @@ namespace TierGenerator.Common.Util.MsSql.ObjectGenerate
       }
     }
 
-    private string GetDeclareMiltipleParameterFromModel(string param, ColumnInfo column, int index)
+    private string GetDeclareMultipleParameterFromModel(string param, ColumnInfo column, int index)
     {
       // Don't set the parameter size for blobs
       if (column.DbColumn.Length < Int32.MaxValue)

@@ -49,14 +49,14 @@ namespace TierGenerator.Common.Util.ObjectGenerate.Model
 				StringBuilder modelTGClassText = GenerateModelTGClassText(item);
 				ServiceBuilderHelper.SaveToFile(modelTGFilename, modelTGClassText.ToString());
 
-				ProjectItem Model = new ProjectItem(Path.GetFileName(modelFilename), TierModel.Namespace + "\\" + Path.GetFileName(modelFilename), ProjectItemTypes.Compile);
-				ProjectItem ModelTG = new ProjectItem(Path.GetFileName(modelTGFilename),
+				ProjectItem modelItem = new ProjectItem(Path.GetFileName(modelFilename), TierModel.Namespace + "\\" + Path.GetFileName(modelFilename), ProjectItemTypes.Compile);
+				ProjectItem modelTGItem = new ProjectItem(Path.GetFileName(modelTGFilename),
 					TierModel.Namespace + "\\" + Path.GetFileName(modelTGFilename),
 					ProjectItemTypes.Compile,
-					Model,
+					modelItem,
 					ProjectItemDependencies.Code);
-				ServiceBuilderHelper.UpdateCsprojFile(csproj, ModelTG);
-				ServiceBuilderHelper.UpdateCsprojFile(csproj, Model);
+				ServiceBuilderHelper.UpdateCsprojFile(csproj, modelTGItem);
+				ServiceBuilderHelper.UpdateCsprojFile(csproj, modelItem);
 			}
 		}
 
@@ -76,14 +76,14 @@ namespace TierGenerator.Common.Util.ObjectGenerate.Model
 				string modelTGFilename = ServiceBuilderHelper.MakeNamespaceFolder(TierModel.Settings.ModelPath, TierModel.Namespace) + item.ClassName + ".ntg.cs";
 				ServiceBuilderHelper.SaveToFile(modelTGFilename, modelTGClassText.ToString());
 
-				ProjectItem Model = new ProjectItem(Path.GetFileName(modelFilename), TierModel.Namespace + "\\" + Path.GetFileName(modelFilename), ProjectItemTypes.Compile);
-				ProjectItem ModelTG = new ProjectItem(Path.GetFileName(modelTGFilename),
+				ProjectItem modelItem = new ProjectItem(Path.GetFileName(modelFilename), TierModel.Namespace + "\\" + Path.GetFileName(modelFilename), ProjectItemTypes.Compile);
+				ProjectItem modelTGItem = new ProjectItem(Path.GetFileName(modelTGFilename),
 					TierModel.Namespace + "\\" + Path.GetFileName(modelTGFilename),
 					ProjectItemTypes.Compile,
-					Model,
+					modelItem,
 					ProjectItemDependencies.Code);
-				ServiceBuilderHelper.UpdateCsprojFile(csproj, ModelTG);
-				ServiceBuilderHelper.UpdateCsprojFile(csproj, Model);
+				ServiceBuilderHelper.UpdateCsprojFile(csproj, modelTGItem);
+				ServiceBuilderHelper.UpdateCsprojFile(csproj, modelItem);
 			}
 		}
 
@@ -137,11 +137,11 @@ namespace TierGenerator.Common.Util.ObjectGenerate.Model
 
 			text.AppendLine();
 			string parent = item.Parent + (String.IsNullOrEmpty(item.Parent) ? String.Empty : ",");
-			string eq = item.Equatable ? String.Format(", IEquatable<{0}Model>", item.ClassName) : String.Empty;
+			string equatableInterface = item.Equatable ? String.Format(", IEquatable<{0}Model>", item.ClassName) : String.Empty;
 			text.AppendLine(String.Format("namespace {0}.Model.{1}", TierModel.Solution, TierModel.Namespace));
 			text.AppendLine("{");
 			text.AppendLine("\t[Serializable]");
-			text.AppendLine(String.Format("\tpublic partial class {0}Model : {1} ICloneable{2}", item.ClassName, parent, eq));
+			text.AppendLine(String.Format("\tpublic partial class {0}Model : {1} ICloneable{2}", item.ClassName, parent, equatableInterface));
 			text.AppendLine("\t{");
 			if (item.ItemType == ItemTypeEnum.ITEM)
 			{
@@ -155,12 +155,11 @@ namespace TierGenerator.Common.Util.ObjectGenerate.Model
 
 			foreach (ColumnInfo column in item.ColumnList)
 			{
-				ColumnInfo c = column;
-				if (!String.IsNullOrEmpty(parent) && (String.Compare(c.CSharpColumn.Name, "id", true) == 0))
+				if (!String.IsNullOrEmpty(parent) && (String.Compare(column.CSharpColumn.Name, "id", true) == 0))
 				{
 					continue;
 				}
-				text.AppendLine(String.Format("\t\tprivate {0} _{1};", CSharpTypeHelper.GetCSharpTypeName(c.CSharpColumn), ServiceBuilderHelper.Decapitalize(c.CSharpColumn.Name)));
+				text.AppendLine(String.Format("\t\tprivate {0} _{1};", CSharpTypeHelper.GetCSharpTypeName(column.CSharpColumn), ServiceBuilderHelper.Decapitalize(column.CSharpColumn.Name)));
 			}
 
 			text.AppendLine();
@@ -171,38 +170,37 @@ namespace TierGenerator.Common.Util.ObjectGenerate.Model
 			text.AppendLine();
 			foreach (ColumnInfo column in item.ColumnList)
 			{
-				ColumnInfo c = column;
-				if (!String.IsNullOrEmpty(parent) && (String.Compare(c.CSharpColumn.Name, "id", true) == 0))
+				if (!String.IsNullOrEmpty(parent) && (String.Compare(column.CSharpColumn.Name, "id", true) == 0))
 				{
 					continue;
 				}
-				if (!String.IsNullOrEmpty(c.Comment))
+				if (!String.IsNullOrEmpty(column.Comment))
 				{
-					text.AppendLine(String.Format("\t\t/// {0}", c.Comment));
+					text.AppendLine(String.Format("\t\t/// {0}", column.Comment));
 				}
 				text.AppendLine(String.Format("\t\t[{0}HistoryAttribute({1})]",
-					c.IsHistorible ? String.Empty : "Non",
-					c.IsHistorible ? c.GetHistoryAttributeDetails() : String.Empty));
+					column.IsHistorible ? String.Empty : "Non",
+					column.IsHistorible ? column.GetHistoryAttributeDetails() : String.Empty));
 				
-				text.AppendLine(String.Format("\t\tpublic {0} {1}", CSharpTypeHelper.GetCSharpTypeName(c.CSharpColumn), ServiceBuilderHelper.Capitalize(c.CSharpColumn.Name)));
+				text.AppendLine(String.Format("\t\tpublic {0} {1}", CSharpTypeHelper.GetCSharpTypeName(column.CSharpColumn), ServiceBuilderHelper.Capitalize(column.CSharpColumn.Name)));
 				text.AppendLine("\t\t{");
 				text.AppendLine("\t\t\t[global::System.Diagnostics.DebuggerStepThrough]");
-				text.AppendLine(String.Format("\t\t\tget {{ return this._{0}; }}", ServiceBuilderHelper.Decapitalize(c.CSharpColumn.Name)));
+				text.AppendLine(String.Format("\t\t\tget {{ return this._{0}; }}", ServiceBuilderHelper.Decapitalize(column.CSharpColumn.Name)));
 				text.AppendLine("\t\t\t[global::System.Diagnostics.DebuggerStepThrough]");
 				if (item.AllowHistory)
 				{
 					text.AppendLine("\t\t\tset");
 					text.AppendLine("\t\t\t{");
-					text.AppendLine(String.Format("\t\t\t\tif (this._{0} != value)", ServiceBuilderHelper.Decapitalize(c.CSharpColumn.Name)));
+					text.AppendLine(String.Format("\t\t\t\tif (this._{0} != value)", ServiceBuilderHelper.Decapitalize(column.CSharpColumn.Name)));
 					text.AppendLine("\t\t\t\t{");
 					text.AppendLine("\t\t\t\t\tthis.IsDirty = true;");
 					text.AppendLine("\t\t\t\t}");
-					text.AppendLine(String.Format("\t\t\t\tthis._{0} = value;", ServiceBuilderHelper.Decapitalize(c.CSharpColumn.Name)));
+					text.AppendLine(String.Format("\t\t\t\tthis._{0} = value;", ServiceBuilderHelper.Decapitalize(column.CSharpColumn.Name)));
 					text.AppendLine("\t\t\t}");
 				}
 				else
 				{
-					text.AppendLine(String.Format("\t\t\tset {{ this._{0} = value; }}", ServiceBuilderHelper.Decapitalize(c.CSharpColumn.Name)));
+					text.AppendLine(String.Format("\t\t\tset {{ this._{0} = value; }}", ServiceBuilderHelper.Decapitalize(column.CSharpColumn.Name)));
 				}
 				text.AppendLine("\t\t}");
 			}
@@ -211,26 +209,24 @@ namespace TierGenerator.Common.Util.ObjectGenerate.Model
 			text.AppendLine();
 
 			text.AppendLine("\t\t#region Constructors");
-			string c1 = String.Format("{0} _{1}", CSharpTypeHelper.GetCSharpTypeName(item.KeyColumn.CSharpColumn), ServiceBuilderHelper.Decapitalize(item.KeyColumn.CSharpColumn.Name));
+			string constructorParameters = String.Format("{0} _{1}", CSharpTypeHelper.GetCSharpTypeName(item.KeyColumn.CSharpColumn), ServiceBuilderHelper.Decapitalize(item.KeyColumn.CSharpColumn.Name));
 			foreach (ColumnInfo column in item.ColumnList)
 			{
-				ColumnInfo c = column;
-				if (!c.IsPrimaryKey)
+				if (!column.IsPrimaryKey)
 				{
-					c1 += String.Format(", {0} _{1}", CSharpTypeHelper.GetCSharpTypeName(c.CSharpColumn), ServiceBuilderHelper.Decapitalize(c.CSharpColumn.Name));
+					constructorParameters += String.Format(", {0} _{1}", CSharpTypeHelper.GetCSharpTypeName(column.CSharpColumn), ServiceBuilderHelper.Decapitalize(column.CSharpColumn.Name));
 				}
 			}
 
-			text.AppendLine(String.Format("\t\tpublic {0}Model({1})", item.ClassName, c1));
+			text.AppendLine(String.Format("\t\tpublic {0}Model({1})", item.ClassName, constructorParameters));
 			text.AppendLine("\t\t\t: this()");
 			text.AppendLine("\t\t{");
 			text.AppendLine(String.Format("\t\t\tthis._{0} = _{0};", ServiceBuilderHelper.Decapitalize(item.KeyColumn.CSharpColumn.Name)));
 			foreach (ColumnInfo column in item.ColumnList)
 			{
-				ColumnInfo c = column;
-				if (!c.IsPrimaryKey)
+				if (!column.IsPrimaryKey)
 				{
-					text.AppendLine(String.Format("\t\t\tthis._{0} = _{0};", ServiceBuilderHelper.Decapitalize(c.CSharpColumn.Name)));
+					text.AppendLine(String.Format("\t\t\tthis._{0} = _{0};", ServiceBuilderHelper.Decapitalize(column.CSharpColumn.Name)));
 				}
 			}
 			text.AppendLine("\t\t}");
@@ -278,22 +274,21 @@ namespace TierGenerator.Common.Util.ObjectGenerate.Model
 				text.AppendLine("\t\t{");
 				foreach (ColumnInfo column in item.ColumnList)
 				{
-					ColumnInfo c = column;
-					if (((object)c == (object)item.KeyColumn) || c.IsReadOnly)
+					if ((column == item.KeyColumn) || column.IsReadOnly)
 					{
 						continue;
 					}
-					if (!c.DbColumn.IsNullable)
+					if (!column.DbColumn.IsNullable)
 					{
-						text.AppendLine(String.Format("\t\t\t{0}Model.VALIDATION_RULES.AddRule(CommonRules.NotNull, \"{1}\");", item.ClassName, CSharpTypeHelper.GetCSharpPropertyName(c.CSharpColumn.Name)));
+						text.AppendLine(String.Format("\t\t\t{0}Model.VALIDATION_RULES.AddRule(CommonRules.NotNull, \"{1}\");", item.ClassName, CSharpTypeHelper.GetCSharpPropertyName(column.CSharpColumn.Name)));
 					}
-					if ((c.DbColumn.IsFixedLengthString) &&
-						((c.DbColumn.Length > int.MinValue) && (c.DbColumn.Length < int.MaxValue)))
+					if ((column.DbColumn.IsFixedLengthString) &&
+						((column.DbColumn.Length > int.MinValue) && (column.DbColumn.Length < int.MaxValue)))
 					{
 						text.AppendLine(String.Format("\t\t\t{0}Model.VALIDATION_RULES.AddRule(CommonRules.StringMaxLength, new CommonRules.MaxLengthRuleArgs(\"{1}\", {2}));",
 							item.ClassName,
-							CSharpTypeHelper.GetCSharpPropertyName(c.CSharpColumn.Name),
-							c.DbColumn.Length.ToString()));
+							CSharpTypeHelper.GetCSharpPropertyName(column.CSharpColumn.Name),
+							column.DbColumn.Length.ToString()));
 					}
 				}
 				text.AppendLine("\t\t}");
@@ -307,8 +302,7 @@ namespace TierGenerator.Common.Util.ObjectGenerate.Model
 			text.AppendLine(String.Format("\t\t\t{0}Model clone = new {0}Model();", item.ClassName));
 			foreach (ColumnInfo column in item.ColumnList)
 			{
-				ColumnInfo c = column;
-				text.AppendLine(String.Format("\t\t\tclone.{0} = this.{0};", ServiceBuilderHelper.Capitalize(c.CSharpColumn.Name)));
+				text.AppendLine(String.Format("\t\t\tclone.{0} = this.{0};", ServiceBuilderHelper.Capitalize(column.CSharpColumn.Name)));
 			}
 			text.AppendLine("\t\t\treturn clone;");
 			text.AppendLine("\t\t}");
@@ -325,12 +319,11 @@ namespace TierGenerator.Common.Util.ObjectGenerate.Model
 				text.AppendLine();
 				text.AppendLine("\t\t\treturn");
 
-				int f = 1;
+				int columnNumber = 1;
 				foreach (ColumnInfo column in item.ColumnList)
 				{
-					ColumnInfo columnInfo = column;
-					text.Append(String.Format("\t\t\t\tthis.{0} == other.{0}", ServiceBuilderHelper.Capitalize(columnInfo.CSharpColumn.Name)));
-					if (f++ < item.ColumnList.Count)
+					text.Append(String.Format("\t\t\t\tthis.{0} == other.{0}", ServiceBuilderHelper.Capitalize(column.CSharpColumn.Name)));
+					if (columnNumber++ < item.ColumnList.Count)
 					{
 						text.AppendLine(" &&");
 					}

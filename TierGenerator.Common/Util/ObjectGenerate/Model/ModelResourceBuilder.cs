@@ -169,21 +169,21 @@ namespace TierGenerator.Common.Util.ObjectGenerate.Model {
 			}
 		}
 
-		public static String FormatResourceValue(String resoureName) {
-			StringBuilder formatedResource = new StringBuilder();
-			MatchCollection matchs = Regex.Matches(resoureName
+		public static String FormatResourceValue(String resourceName) {
+			StringBuilder formattedResource = new StringBuilder();
+			MatchCollection matches = Regex.Matches(resourceName
 				, "([A-Z]+[a-z]*[0-9]*)");
-			foreach (Match match in matchs) {
-				if (formatedResource.Length > 0) {
-					formatedResource.Append(" ");
+			foreach (Match match in matches) {
+				if (formattedResource.Length > 0) {
+					formattedResource.Append(" ");
 				}
 				if (String.Compare(match.Value, "ID", StringComparison.InvariantCultureIgnoreCase) == 0) {
-					formatedResource.Append("ID");
+					formattedResource.Append("ID");
 				} else {
-					formatedResource.Append(match.Value);
+					formattedResource.Append(match.Value);
 				}
 			}
-			return formatedResource.ToString();
+			return formattedResource.ToString();
 		}
 	}
 }
