@@ -12,17 +12,17 @@ namespace TierGenerator.BusinessLogic
 		#region 处理新会话的服务引用
 		public static ColumnListService ColumnListService
 		{
-			get { return new ColumnListService((Session)null); }
+			get { return new ColumnListService(null); }
 		}
 
 		public static TableInfoService TableInfoService
 		{
-			get { return new TableInfoService((Session)null); }
+			get { return new TableInfoService(null); }
 		}
 
 		public static TableListService TableListService
 		{
-			get { return new TableListService((Session)null); }
+			get { return new TableListService(null); }
 		}
 		#endregion
 

@@ -24,13 +24,11 @@ namespace TierGenerator.Config
         #region Methods
         public static void LoadSettings()
         {
-            System.Collections.Specialized.NameValueCollection iconfig = ConfigurationSettings.AppSettings;
-            string key;
+            System.Collections.Specialized.NameValueCollection appSettings = ConfigurationSettings.AppSettings;
 
-            foreach (string keyWithStup in iconfig.AllKeys)
+            foreach (string key in appSettings.AllKeys)
             {
-                 key = keyWithStup;
-                        settings.Add(key, iconfig.Get(key));
+                settings.Add(key, appSettings.Get(key));
             }
             loadDate = DateTime.Now;
         }

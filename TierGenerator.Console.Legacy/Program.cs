@@ -19,8 +19,6 @@ namespace Console
 
         static void Main(string[] args)
         {
-            string tierModelPath = string.Empty;
-            
             System.Console.WriteLine("TierGenerator v.1.1.0.0.");
 
             if (args.Length < 1)
@@ -28,7 +26,7 @@ namespace Console
                 System.Console.WriteLine("Need xml model file!");
                 return;
             }
-            tierModelPath = args[0];
+            string tierModelPath = args[0];
             System.Console.WriteLine(string.Format("Using tier model file {0}", tierModelPath));
 
             var isDebug = false;

@@ -19,9 +19,8 @@ namespace Console {
         System.Console.WriteLine("Need xml model file!");
         return;
       }
-      string documentFile = String.Empty;
-      documentFile = args[0];
-      
+      string documentFile = args[0];
+
       System.Console.WriteLine(String.Format("Using tier model file {0}", documentFile));
 
       bool isDebugMode = false;
@@ -47,7 +46,7 @@ namespace Console {
         System.Environment.ExitCode = 0;
       }
       catch (Exception ex) {
-        System.Console.WriteLine(String.Format("{0}" + '\n' + "{1}" + '\n' + "{2}", ex.Message, ex.TargetSite, ex.StackTrace));
+        System.Console.WriteLine(String.Format("{0}\n{1}\n{2}", ex.Message, ex.TargetSite, ex.StackTrace));
       }
     }
   }

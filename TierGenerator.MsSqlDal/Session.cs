@@ -130,7 +130,7 @@ namespace TierGenerator.MsSqlDal
             strRet += string.Format("SELECT COUNT(*) FROM ({0}) AS ListQuery;", listQuery.Query);
             strRet += string.Format("{0};", listQuery.Query.Replace("SELECT ", keyWord));
 
-            return strRet.ToString();
+            return strRet;
         }
 
         #endregion

@@ -18,13 +18,12 @@ namespace TierGenerator.Common.Util
 
 		public static string TruncateString(string str, int count)
 		{
-			string returnValue = str;
 			if (str.Length > count)
 			{
 				return new StringBuilder().Append(str.Substring(0, count - 3)).Append("...").ToString();
 			}
 
-			return returnValue;
+			return str;
 		}
 	}
 }

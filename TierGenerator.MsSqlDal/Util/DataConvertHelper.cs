@@ -55,10 +55,7 @@ namespace TierGenerator.MsSqlDal.Util
                 if (!isGZipped)
                     return (byte[])val;
                 else
-                {
-                    byte[] result = GZipHelper.Decompress((byte[])val);
-                    return result;
-                }
+                    return GZipHelper.Decompress((byte[])val);
             }
             else
                 return new byte[0];
@@ -69,7 +66,7 @@ namespace TierGenerator.MsSqlDal.Util
 
         public static object GetDbValue(bool val)
         {
-            return (object)val;
+            return val;
         }
 
         public static object GetDbValue(string val)
@@ -77,7 +74,7 @@ namespace TierGenerator.MsSqlDal.Util
             if (string.IsNullOrEmpty(val))
                 return DBNull.Value;
             else
-                return (object)val;
+                return val;
         }
 
         public static object GetDbValue(int val)
@@ -85,7 +82,7 @@ namespace TierGenerator.MsSqlDal.Util
             if (val == int.MinValue)
                 return DBNull.Value;
             else
-                return (object)val;
+                return val;
         }
 
         public static object GetDbValue(float val)
@@ -93,7 +90,7 @@ namespace TierGenerator.MsSqlDal.Util
             if (val == float.MinValue)
                 return DBNull.Value;
             else
-                return (object)val;
+                return val;
         }
 
         public static object GetDbValue(Guid val)
@@ -101,7 +98,7 @@ namespace TierGenerator.MsSqlDal.Util
             if (val == Guid.Empty)
                 return DBNull.Value;
             else
-                return (object)val;
+                return val;
         }
 
         public static object GetDbValue(DateTime val)
@@ -109,7 +106,7 @@ namespace TierGenerator.MsSqlDal.Util
             if (val == DateTime.MinValue)
                 return DBNull.Value;
             else
-                return (object)val;
+                return val;
         }
 
         public static object GetDbValue(byte[] val)
@@ -117,7 +114,7 @@ namespace TierGenerator.MsSqlDal.Util
             if (val.Length == 0)
                 return DBNull.Value;
             else
-                return (object)val;
+                return val;
         }
 
         public static object GetDbValue(byte[] val, bool isGZipped)
@@ -125,12 +122,9 @@ namespace TierGenerator.MsSqlDal.Util
             if (val.Length == 0)
                 return DBNull.Value;
             else if (!isGZipped)
-                return (object)val;
+                return val;
             else
-            {
-                byte[] result = GZipHelper.Compress(val); 
-                return (object)result;
-            }
+                return GZipHelper.Compress(val);
         }
 
         #endregion

@@ -134,12 +134,12 @@ namespace TierGenerator.Common.Util.Generate
 
         private String GetGenericXpath()
         {
-            return String.Format("/{0}:Project/{0}:ItemGroup/{0}:{1}", "ns", Type.ToString());
+            return String.Format("/{0}:Project/{0}:ItemGroup/{0}:{1}", ServiceBuilderHelper.CSPROJ_XMLNS_ABBR, Type.ToString());
         }
 
         private String GetXpath()
         {
-            return String.Format("/{0}:Project/{0}:ItemGroup/{0}:{1}[@Include='{2}']", "ns", Type.ToString(), Path);
+            return String.Format("/{0}:Project/{0}:ItemGroup/{0}:{1}[@Include='{2}']", ServiceBuilderHelper.CSPROJ_XMLNS_ABBR, Type.ToString(), Path);
         }
 
         #endregion

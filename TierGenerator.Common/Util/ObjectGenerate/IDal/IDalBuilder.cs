@@ -172,91 +172,83 @@ namespace TierGenerator.Common.Util.ObjectGenerate.IDal
 
     private void GenerateIDalUdf_TG(StringBuilder iDalService) {
 
-      UdfInfo iDalInterface;
-
       foreach (UdfInfo selectMethod in TierModel.SelectMethodList) {
-        iDalInterface = selectMethod;
-
-        if (!iDalInterface.DalAccess) {
+        if (!selectMethod.DalAccess) {
           continue;
         }
-        if (!CSharpTypeHelper.IsSimpleType(iDalInterface.ReturnType)) {
-          if (!string.IsNullOrEmpty(iDalInterface.Comment)) {
-            iDalService.AppendLine(string.Format("\t\t/// {0}", iDalInterface.Comment));
+        if (!CSharpTypeHelper.IsSimpleType(selectMethod.ReturnType)) {
+          if (!string.IsNullOrEmpty(selectMethod.Comment)) {
+            iDalService.AppendLine(string.Format("\t\t/// {0}", selectMethod.Comment));
           }
 
-          switch (iDalInterface.ReturnType) {
+          switch (selectMethod.ReturnType) {
             case CSharpTypeEnum.ILIST:
               iDalService.AppendLine(string.Format("\t\tIList<{0}> {1}(ISession session{2});",
-                  CSharpTypeHelper.GetCSharpTypeName(iDalInterface.Type),
-                  iDalInterface.Name,
-                  ServiceBuilderHelper.GetPropertyCSharpFields(iDalInterface, false)));
+                  CSharpTypeHelper.GetCSharpTypeName(selectMethod.Type),
+                  selectMethod.Name,
+                  ServiceBuilderHelper.GetPropertyCSharpFields(selectMethod, false)));
               break;
             case CSharpTypeEnum.LIST_PAGE:
               iDalService.AppendLine(string.Format("\t\tListPage {0}(ISession session, ListQuery query{1});",
-                  iDalInterface.Name,
-                  ServiceBuilderHelper.GetPropertyCSharpFields(iDalInterface, false)));
+                  selectMethod.Name,
+                  ServiceBuilderHelper.GetPropertyCSharpFields(selectMethod, false)));
               break;
             case CSharpTypeEnum.ITEM_INFO:
             case CSharpTypeEnum.LIST_ITEM:
               iDalService.AppendLine(string.Format("\t\t{0}Model {1}(ISession session{2});",
-                  iDalInterface.Type,
-                  iDalInterface.Name,
-                  ServiceBuilderHelper.GetPropertyCSharpFields(iDalInterface, false)));
+                  selectMethod.Type,
+                  selectMethod.Name,
+                  ServiceBuilderHelper.GetPropertyCSharpFields(selectMethod, false)));
               break;
             case CSharpTypeEnum.UNDEFINED:
-              if (!string.IsNullOrEmpty(iDalInterface.Type)) {
+              if (!string.IsNullOrEmpty(selectMethod.Type)) {
                 iDalService.AppendLine(string.Format("\t\t{0}Model {1}(ISession session{2});",
-                    iDalInterface.Type,
-                    iDalInterface.Name,
-                    ServiceBuilderHelper.GetPropertyCSharpFields(iDalInterface, false)));
+                    selectMethod.Type,
+                    selectMethod.Name,
+                    ServiceBuilderHelper.GetPropertyCSharpFields(selectMethod, false)));
               }
               break;
           }
         }
         else {
           // Field types (one value)
-          if (iDalInterface.ReturnType == CSharpTypeEnum.ENUM) {
+          if (selectMethod.ReturnType == CSharpTypeEnum.ENUM) {
             iDalService.AppendLine(string.Format("\t\t{0} {1}(ISession session{2});",
-                iDalInterface.Type, iDalInterface.Name,
-                ServiceBuilderHelper.GetPropertyCSharpFields(iDalInterface, false)));
+                selectMethod.Type, selectMethod.Name,
+                ServiceBuilderHelper.GetPropertyCSharpFields(selectMethod, false)));
           }
-          else if (iDalInterface.ReturnType != CSharpTypeEnum.UNDEFINED) {
+          else if (selectMethod.ReturnType != CSharpTypeEnum.UNDEFINED) {
             iDalService.AppendLine(string.Format("\t\t{0} {1}(ISession session{2});",
-                CSharpTypeHelper.GetCSharpTypeName(iDalInterface.ReturnType), iDalInterface.Name,
-                ServiceBuilderHelper.GetPropertyCSharpFields(iDalInterface, false)));
+                CSharpTypeHelper.GetCSharpTypeName(selectMethod.ReturnType), selectMethod.Name,
+                ServiceBuilderHelper.GetPropertyCSharpFields(selectMethod, false)));
           }
           else  // For complex params
           {
             iDalService.AppendLine(string.Format("\t\t{0} {1}(ISession session{2});",
-                iDalInterface.Type, iDalInterface.Name,
-                ServiceBuilderHelper.GetPropertyCSharpFields(iDalInterface, false)));
+                selectMethod.Type, selectMethod.Name,
+                ServiceBuilderHelper.GetPropertyCSharpFields(selectMethod, false)));
           }
         }
       }
 
       foreach (UdfInfo updateMethod in TierModel.UpdateMethodList) {
-        iDalInterface = updateMethod;
-
-        if (!iDalInterface.DalAccess) {
+        if (!updateMethod.DalAccess) {
           continue;
         }
 
         iDalService.AppendLine(string.Format("\t\tvoid {0}(ISession session{1});",
-            iDalInterface.Name,
-            ServiceBuilderHelper.GetPropertyCSharpFields(iDalInterface, false)));
+            updateMethod.Name,
+            ServiceBuilderHelper.GetPropertyCSharpFields(updateMethod, false)));
       }
 
       foreach (UdfInfo deleteMethod in TierModel.DeleteMethodList) {
-        iDalInterface = deleteMethod;
-
-        if (!iDalInterface.DalAccess) {
+        if (!deleteMethod.DalAccess) {
           continue;
         }
 
         iDalService.AppendLine(string.Format("\t\tvoid {0}(ISession session{1});",
-            iDalInterface.Name,
-            ServiceBuilderHelper.GetPropertyCSharpFields(iDalInterface, false)));
+            deleteMethod.Name,
+            ServiceBuilderHelper.GetPropertyCSharpFields(deleteMethod, false)));
       }
     }
 

@@ -41,7 +41,7 @@ namespace TierGenerator.Common.Util.ObjectGenerate.Model {
 		}
 
 		private void LoadItemInfoResources(ItemInfo item, String resourceFileName) {
-			for (Int32 i = (0 - 1); i < this.TierModel.Settings.Cultures.Length; i++) {
+			for (Int32 i = -1; i < this.TierModel.Settings.Cultures.Length; i++) {
 				String key = String.Empty;
 				String resourcePath = String.Empty;
 				if (i < 0) {
@@ -58,7 +58,6 @@ namespace TierGenerator.Common.Util.ObjectGenerate.Model {
 						this.resourcesDict.Add(key, nameValues);
 					}
 					using (ResXResourceReader reader = new ResXResourceReader(resourcePath)) {
-						var iterator = reader.GetEnumerator();
 						foreach (System.Collections.DictionaryEntry entry in reader) {
 							String name = entry.Key as String;
 							String value = entry.Value as String;
@@ -112,10 +111,9 @@ namespace TierGenerator.Common.Util.ObjectGenerate.Model {
 
 				String resourceWrapperPath = resourceFileName.Replace(".resx", ".cs");
 				if (File.Exists(resourceWrapperPath)) {
-					ProjectItem projectItem = new ProjectItem(Path.GetFileName(resourceWrapperPath)
+					return new ProjectItem(Path.GetFileName(resourceWrapperPath)
 						, this.TierModel.Namespace + "\\Resources\\" + Path.GetFileName(resourceWrapperPath)
 						, ProjectItemTypes.EmbeddedResource);
-					return projectItem;
 				}
 			}
 			return null;
@@ -123,7 +121,7 @@ namespace TierGenerator.Common.Util.ObjectGenerate.Model {
 
 		private void GenerateItemInfoResource(ItemInfo item, String resourceFileName) {
 			String csprojFile = ServiceBuilderHelper.GetCsprojFile(this.TierModel.Settings.ModelPath);
-			for (Int32 i = (0 - 1); i < this.TierModel.Settings.Cultures.Length; i++) {
+			for (Int32 i = -1; i < this.TierModel.Settings.Cultures.Length; i++) {
 				String key = String.Empty;
 				String resourcePath = String.Empty;
 				if (i < 0) {
