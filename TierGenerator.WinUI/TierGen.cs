@@ -133,6 +133,7 @@ namespace TierGenerator.WinUI
 
 		private void OkButton_Click(object sender, EventArgs e)
 		{
+			InformationPanel.Controls.Clear();
 			try
 			{
 				GenerateXmlModelFile(false);
@@ -158,6 +159,7 @@ namespace TierGenerator.WinUI
 
 		private void XmlOnlyButton_Click (object sender, EventArgs e)
 		{
+			InformationPanel.Controls.Clear();
 			try
 			{
 				GenerateXmlModelFile(true);
@@ -266,6 +268,7 @@ namespace TierGenerator.WinUI
 
 		private void SaveSettingsButton_Click(object sender, EventArgs e)
 		{
+			InformationPanel.Controls.Clear();
 			try
 			{
 				_settings.BllPathText = BllPathTextBox.Text;
@@ -299,6 +302,8 @@ namespace TierGenerator.WinUI
 			catch (Exception ex)
 			{
 				ShowExceptionDescription(ex);
+				if (_settings == null)
+					throw;
 			}
 		}
 

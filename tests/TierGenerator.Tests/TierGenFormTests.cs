@@ -43,7 +43,10 @@ namespace TierGenerator.Tests
                         Assert.Equal("vwSales_Customer", ((TableListItemModel)Find<ComboBox>(form, "ListItemComboBox").SelectedItem).Name);
 
                         Find<Button>(form, "XmlOnlyButton").PerformClick();
+                        Find<Button>(form, "XmlOnlyButton").PerformClick();
 
+                        // the first run's lines give way to the second's three
+                        Assert.Equal(3, Find<Panel>(form, "InformationPanel").Controls.Count);
                         Assert.Contains("Generating models completed succesfully!", Find<Panel>(form, "InformationPanel").Controls.Cast<Control>().Select(c => c.Text));
                     }
                     XmlDocument doc = new XmlDocument();
@@ -60,6 +63,22 @@ namespace TierGenerator.Tests
                     File.Delete(settingsPath);
                 }
             }
+        }
+
+        [Fact]
+        public void WithoutItsSettingsFileTheWindowIsNotBuilt()
+        {
+            // the timer closes the box that reports the missing file; its owner is the form that was not built
+            Form unfinished = null;
+            using (Timer closeMessageBox = new Timer())
+            {
+                closeMessageBox.Interval = 100;
+                closeMessageBox.Tick += (sender, e) => Application.OpenForms.Cast<Form>().Where(f => f.Text == "Settings").ToList().ForEach(f => { unfinished = f.Owner; f.Close(); });
+                closeMessageBox.Start();
+
+                Assert.Throws<FileNotFoundException>(() => new TierGen());
+            }
+            unfinished.Dispose();
         }
 
         private static T Find<T>(Form form, string name) where T : Control
