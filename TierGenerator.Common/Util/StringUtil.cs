@@ -8,7 +8,7 @@ namespace TierGenerator.Common.Util
 		public static String GetWord(String str, int wordIndex)
 		{
 			str = str.Trim().Replace("  ", " ");
-			String[] words = str.Split(new Char[] { '\n', ' ' });
+			String[] words = str.Split(new Char[] { '\n', ' ' }, StringSplitOptions.RemoveEmptyEntries);
 			if (wordIndex >= words.Length)
 			{
 				return String.Empty;

@@ -17,6 +17,8 @@ namespace TierGenerator.Tests
         {
             using (ExampleSolution example = new ExampleSolution("MsSQL"))
             {
+                // a hand-aligned line in the facade keeps its service
+                File.WriteAllText(example.SolutionFile("Bll", "ServiceFacade.cs"), example.Read("Bll", "ServiceFacade.cs").Replace("static OrderService", "static   OrderService"));
                 new ServiceBuilder(example.Settings).GenerateService(example.ModelFile);
 
                 foreach (string file in new[] {
@@ -42,6 +44,7 @@ namespace TierGenerator.Tests
                 Assert.Contains("public static CustomerService CustomerService", facade);
                 Assert.Contains("internal static CustomerService GetCustomerService(Session session)", facade);
                 Assert.Contains("public static OrderService OrderService", facade);
+                Assert.Contains("internal static OrderService GetOrderService(Session session)", facade);
 
                 string dal = example.Read("Dal", "Sales", "CustomerServiceDal.ntg.cs");
                 Assert.Contains("namespace Shop.MsSqlDal.Sales", dal);

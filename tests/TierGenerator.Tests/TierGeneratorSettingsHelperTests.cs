@@ -14,6 +14,7 @@ namespace TierGenerator.Tests
                 TierGeneratorSettings settings = example.Settings;
                 settings.Cultures = new[] { "de", "fr" };
                 settings.ResGenPath = "resgen";
+                settings.ModelPathText = @"(local)\Solution\de\..\Model\";
                 string path = Path.Combine(example.Root, "saved.xml");
 
                 TierGeneratorSettingsHelper.SaveSettings(settings, path);
@@ -23,7 +24,7 @@ namespace TierGenerator.Tests
                 Assert.Equal(Path.Combine(example.Root, "example/Solution/"), loaded.SolutionPath);
                 Assert.Equal("(local)/example/Solution/IDal/", loaded.IDalPathText);
                 Assert.Equal(settings.TierModelPath, loaded.TierModelPath);
-                Assert.Equal(settings.ModelPath, loaded.ModelPath);
+                Assert.Equal(example.Root + @"\Solution\Model\", loaded.ModelPath);
                 Assert.Equal(settings.IDalPath, loaded.IDalPath);
                 Assert.Equal(settings.DalPath, loaded.DalPath);
                 Assert.Equal(settings.BllPath, loaded.BllPath);

@@ -19,7 +19,7 @@ namespace TierGenerator.Common.Util.Settings
             while (str.IndexOf("..\\") > 0)
             {
                 string previous = str;
-                str = Regex.Replace(str, @"\w+\\.{2}\\", string.Empty);
+                str = Regex.Replace(str, @"\w+\\\.{2}\\", string.Empty);
                 if (str == previous)
                     break;
             }
