@@ -20,12 +20,14 @@ namespace TierGenerator.BusinessLogic
 
 		private static Session GetSession()
 		{
-			if (_sessionStack.Count > 0)
+			lock (_sessionStack.SyncRoot)
 			{
-				return _sessionStack.Pop() as Session;
+				if (_sessionStack.Count > 0)
+				{
+					return _sessionStack.Pop() as Session;
+				}
 			}
-			else
-				return CreateSession();
+			return CreateSession();
 		}
 
 		private static Session CreateSession()

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using System.Threading;
 using TierGenerator.BusinessLogic;
 using TierGenerator.BusinessLogic.DataBase;
 using TierGenerator.Common.Data;
@@ -92,6 +93,38 @@ namespace TierGenerator.Tests
                 Assert.NotSame(session, pooled);
                 pooled.Dispose();
             }
+        }
+
+        [Fact]
+        public void ThreadsTakingSessionsAtOnceEachGetOne()
+        {
+            // one session in the pool (and the DAL assembly loaded) before the threads race for it
+            SessionManager.Session.Dispose();
+            Thread[] threads = new Thread[8];
+            Exception failure = null;
+            for (int i = 0; i < threads.Length; i++)
+            {
+                threads[i] = new Thread(() =>
+                {
+                    try
+                    {
+                        for (int n = 0; n < 20000; n++)
+                        {
+                            SessionManager.Session.Dispose();
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        failure = ex;
+                    }
+                });
+                threads[i].Start();
+            }
+            foreach (Thread thread in threads)
+            {
+                thread.Join();
+            }
+            Assert.Null(failure);
         }
 
         [Fact]
